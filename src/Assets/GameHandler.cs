@@ -16,8 +16,8 @@ using Cinemachine;
 public delegate string BlackTurnTrigger(string fen);
 public delegate void WhiteTurnTrigger(string fen, string bestMove);
 public delegate void PieceMovedTrigger(string from, string to, PieceInfo? pieceMoved);
-public delegate List<string> GetSpecialMovesTrigger();
-public delegate void BeforeWhiteTurnTrigger();
+public delegate void GetSpecialMovesTrigger();
+public delegate int BeforeWhiteTurnTrigger();
 public delegate string RoundStartTrigger(string fen);
 public class GameHandler : MonoBehaviour
 {
@@ -1169,8 +1169,8 @@ public class GameHandler : MonoBehaviour
 
         // Check hidden castle right piece
         BeforeWhiteTurnTrigger();
-        BeforeWhiteTurnTrigger(); // Yes its twice as ugly, but its twice as safe to work, this calls the event 2 times (needed)
-        string bestmovesTrigger = await Stockfish.getBestMove(FEN, "12", 20); // getBestMove is 12x cheaper in time than the trigger so its best to insure using this one when we don't want specific lines
+        int hintSkillLevel = BeforeWhiteTurnTrigger(); // Yes its twice as ugly, but its twice as safe to work, this calls the event 2 times (needed)
+        string bestmovesTrigger = await Stockfish.getBestMove(FEN, "12", hintSkillLevel); // getBestMove is 12x cheaper in time than the trigger so its best to insure using this one when we don't want specific lines
         WhiteTurnTrigger(FEN, bestmovesTrigger);
 
         FEN = TransformBoardToFEN();
@@ -1185,7 +1185,7 @@ public class GameHandler : MonoBehaviour
         }
 
         UpdateLegalMoves(moves);
-        List<String> objectList = GetSpecialMovesTrigger();
+        GetSpecialMovesTrigger();
     }
     public void updateCoinDisplay()
     {
@@ -1300,7 +1300,7 @@ public class GameHandler : MonoBehaviour
 
     // MISCELLENAIOUS SUB FUNCTION
 
-    public Vector3 Vector3New(float X, float y, float z)
+    public Vector3 Vector3New(float X, float y, float z = 0)
     {
         return new Vector3(X, y, z);
     }

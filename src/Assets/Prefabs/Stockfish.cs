@@ -234,7 +234,7 @@ public class Stockfish : MonoBehaviour{
                     int? Evaluation = null;
                     bool IsMateIn = false;
                     Dictionary<int,string> OneLine = null;
-                    foreach(var match in searchMatch){
+                    foreach(Match match in searchMatch){
                         string[] kvp = match.Value.Split(" ");
                         string Key = kvp[0];
                         int Value = Int32.Parse(kvp[1]);

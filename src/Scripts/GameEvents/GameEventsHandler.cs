@@ -78,7 +78,7 @@ public class GameEventsHandler : MonoBehaviour
         return fen;
     }
 
-    private string OnWhiteTurn(string fen, string bm)
+    private void OnWhiteTurn(string fen, string bm)
     {
         ExplosiveResistantPieces.Clear();
         HolyTileInit();
@@ -91,8 +91,6 @@ public class GameEventsHandler : MonoBehaviour
         Anal_Beads(bm, false);
         Evil_Beads(bm, false);
         fen = Holy_Light(fen, true);
-
-        return fen;
     }
 
     private string OnBlackTurn(string fen)

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System;
 using Newtonsoft.Json.Linq;
 using DG.Tweening;
-using meleeWeapons;
 public class ShopUI : MonoBehaviour
 {
     public RectTransform shopBar;
