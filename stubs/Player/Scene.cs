@@ -92,10 +92,12 @@ static class Scene
         Transform gui = Panel("GUI", null, 0, 0, 1920, 1080);
         Panel("Evaluation", gui, -900, 0).gameObject.AddComponent<TextMeshProUGUI>().text = "0";
         Panel("EvalWhite", Panel("EvalBlack", gui, -850, 0, 35, 508), 0, 0, 35, 254);
-        Text coins = Label("Text", Panel("Coins", gui, 800, 450), 0, 0);
-        Text round = Label("Text", Panel("Round", gui, 800, 350), 0, 0);
-        Text skill = Label("Text", Panel("Skill", gui, 800, 250), 0, 0);
-        GameObject inventory = Panel("Inventory", gui, 800, -450).gameObject;
+        // Gold, round and skill stay in sight in the shop too (the scripts show them there while /GUI is hidden)
+        Transform hud = Panel("HUD", null, 0, 0, 1920, 1080);
+        Text coins = Label("Text", Panel("Coins", hud, 800, 450), 0, 0);
+        Text round = Label("Text", Panel("Round", hud, 800, 350), 0, 0);
+        Text skill = Label("Text", Panel("Skill", hud, 800, 250), 0, 0);
+        GameObject inventory = Panel("Inventory", hud, 800, -450).gameObject;
 
         // Main menu
         Transform menu = Panel("MainMenu", null, 0, 0, 1920, 1080);
