@@ -52,6 +52,9 @@ static class Program
             resetLook = false;
             Find("/PlrController").First().GetComponent<StarterAssetsInputs>().look = Vector2.zero;
         }
+        // Like a loading screen: typed commands wait until the game's engine has started.
+        Stockfish engine = Find("/GameHandler").FirstOrDefault()?.GetComponent<Stockfish>();
+        if (engine != null && !engine.IsReady) return;
         if (Now < waitUntil || !lines.TryTake(out string line)) return;
         string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;

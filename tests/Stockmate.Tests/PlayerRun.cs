@@ -46,7 +46,7 @@ static class PlayerRun
             p.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
             p.StandardInput.Close();
             var output = p.StandardOutput.ReadToEndAsync();
-            if (!p.WaitForExit(240_000)) p.Kill(true);
+            if (!p.WaitForExit(150_000)) p.Kill(true);
             return new Result(output.Result, File.Exists(SavePath) ? File.ReadAllText(SavePath) : null);
         }
         finally
