@@ -458,6 +458,7 @@ public class GameHandler : MonoBehaviour
                 StartGame(FEN);
             } else if (ShopRegMatch.IsMatch(Phase)){
                 refreshCount = Convert.ToInt32((System.Int64)gameSettings["refreshCount"]);
+                BlackLevel = Convert.ToInt32((System.Int64)gameSettings["BlackELO"]);
                 coinDisplay.transform.parent.gameObject.SetActive(true);
                 roundDisplay.transform.parent.gameObject.SetActive(true);
                 SkillDisplay.transform.parent.gameObject.SetActive(true);
@@ -741,6 +742,7 @@ public class GameHandler : MonoBehaviour
                     TileToCaptureTileInfo.PieceOccupied = null;
                     Destroy(pieceToPassantCapture.gameObject);
                 }
+                enPassantTile = "-"; // an en passant square lasts one move
                 // change the en passant var to the skipped tile if this pawn is over two squares.
                 int fromIndexNumber = letterGrid.IndexOf(from[1]) + 1;
                 if (System.Math.Abs((letterGrid.IndexOf(GoTo[1]) + 1) - fromIndexNumber) == 2)
@@ -1269,9 +1271,9 @@ public class GameHandler : MonoBehaviour
     {
         if (Phase != "Shop") { return; };
         if (Coins < ((refreshCount * 2) + shopController.baseRefreshCost)){ return; } // the more you refresh the more it costs use ressources wisely.
+        int TotalTransaction = (refreshCount * 2) + shopController.baseRefreshCost;
         refreshCount += 1;
         shopController.refreshShop();
-        int TotalTransaction = (refreshCount * 2) + shopController.baseRefreshCost;
         Coins -= TotalTransaction;
         updateCoinDisplay();
     }
@@ -1406,6 +1408,7 @@ public class GameHandler : MonoBehaviour
             PlaySFX("Money");
             updateCoinDisplay();
         }
+        else if (Phase == "Shop") { return null; } // not enough gold: the card stays
         TrinketInv.Add(TrinketRef);
         shopController.trinkets.Remove((RectTransform)TrinketTransform);
         TrinketTransform.DOLocalMove(Vector3New(TrinketTransform.localPosition.x, 2000, 0), 0.5f);
@@ -1460,7 +1463,7 @@ public class GameHandler : MonoBehaviour
         if (State == "Win")
         {
             title = "Round Win!";
-            int MoneyReward = 5 + (Round*2);
+            int MoneyReward = 5 + ((Round+1)*2); // RoundWin pays it after moving to the next round
             desc = $"Onto the next round!\n\nRound : {Round+1}\nReward :\n{MoneyReward}<color=#FFB40D>G</color>";
             btnText = "Next Round";
         }
@@ -1489,7 +1492,7 @@ public class GameHandler : MonoBehaviour
         }
         else if (Phase == "GameOver")
         {
-            string filePath = Application.persistentDataPath + "/save.json";
+            string filePath = Application.dataPath + "/../save.json";
 
            // Delete the file
            if (System.IO.File.Exists(filePath))

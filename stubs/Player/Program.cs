@@ -154,7 +154,8 @@ static class Program
 
     static IEnumerable<Transform> Chain(Transform t) => t.parent == null ? new[] { t } : Chain(t.parent).Append(t);
 
-    static string Plain(string text) => Regex.Replace(text ?? "", "<[^>]*>", "").Replace("\n", " / ").Trim();
+    // Rich text without its tags; a colour other than white stays as [#rrggbb].
+    static string Plain(string text) => Regex.Replace(Regex.Replace(text ?? "", "<color=(#(?!ffffff)[0-9a-fA-F]{6})[0-9a-fA-F]*>", "[$1]"), "<[^>]*>", "").Replace("\n", " / ").Trim();
 
     static void Show()
     {

@@ -159,7 +159,7 @@ public class Stockfish : MonoBehaviour{
                 {
                     Regex chessMove = new Regex(@"((.\d)(.\d)(.))|((.\d)(.\d))");
                     MatchCollection lin = chessMove.Matches(lineRead);
-                    output = lin[0].Value;
+                    output = lin.Count > 0 ? lin[0].Value : null; // "bestmove (none)" when there is no move
                 }
                 if (lineRead.StartsWith("bestmove") || lineRead.Contains("readyok") || lineRead.Contains("uciok") || lineRead.Contains("info string variant"))
                     break;

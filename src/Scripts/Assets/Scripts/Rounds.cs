@@ -59,7 +59,7 @@ public class RoundsFENSetup : MonoBehaviour
         {8, new Dictionary<int, string>{
             {1, "rnb1kbnr/p1cz1ppp/2p1hf2/3p4/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
 			{2, "r1b1kbnr/pwp1mspp/2n2a2/3p4/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
-			{3, "rnb1kwnr/pf1z1spp/2ap4/3p4/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
+			{3, "rnb1kwnr/pf1z1spp/2ap4/3p4/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
 			{4, "rnb1kbnr/p1wc1ppp/3pf3/3p4/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
 			{5, "r1bakwnr/pppavsp1/2n5/3p4/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
         }},
