@@ -23,6 +23,7 @@ public class GameDataTests
             Assert.Equal(firstBoss, RoundsFENSetup.Rounds[round].Count == 5 && RoundsFENSetup.Rounds[round][5] == first);
         }
         Assert.Equal(16, gh.randomCount);
+        Assert.All(RoundsFENSetup.Rounds.Values.SelectMany(r => r.Values), fen => Assert.Equal(8, fen.Split(' ')[0].Split('/').Length));
     }
 
     [Fact]
