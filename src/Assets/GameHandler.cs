@@ -833,7 +833,7 @@ public class GameHandler : MonoBehaviour
                 }
             }
 
-            if (pieceToMove.PieceName != "Pawn"){enPassantTile = "-";}
+            if (pieceToMove.PieceName != "Pawn" && pieceToMove.PieceName != "Sergeant"){enPassantTile = "-";}
             if (pieceToCapture != null){
                 // If the captured piece is black :
                 if (pieceToCapture.isWhite == false){
@@ -1066,6 +1066,7 @@ public class GameHandler : MonoBehaviour
             Debug.Log("Stockfish has been checkmated");
             Phase = "RoundWin";
             RoundOver("Win");
+            return false; // its king is gone: black does not move on
         }
 
         List<string> moves = await Stockfish.getAllLegalMoves(FEN);

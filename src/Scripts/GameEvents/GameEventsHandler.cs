@@ -839,8 +839,9 @@ public class GameEventsHandler : MonoBehaviour
                             List<TileInfo> tilesToRemove = new List<TileInfo>();
                             if (!gameHandler.TrinketInv.Contains(TrinketID2))
                             {
-                                tilesToRemove.Add(fromTile.MiddleRight);
-                                tilesToRemove.Add(fromTile.MiddleRight.MiddleRight);
+                                bool toTheRight = fromTile.name[0] < toTile.name[0]; // the pawns lie between the two bishops
+                                tilesToRemove.Add(toTheRight ? fromTile.MiddleRight : fromTile.MiddleLeft);
+                                tilesToRemove.Add(toTheRight ? fromTile.MiddleRight.MiddleRight : fromTile.MiddleLeft.MiddleLeft);
                             }
                             foreach (TileInfo tile in tilesToRemove)
                             {
@@ -855,9 +856,9 @@ public class GameEventsHandler : MonoBehaviour
                             }
                             gameHandler.Coins *= 2;
                             gameHandler.updateCoinDisplay();
-                            whiteMinor.CurrentTile = null;
+                            toTile.PieceOccupied = null; // the moving bishop takes its partner's square...
                             blackMinor.CurrentTile = null;
-                            blackMinor.MovePieceToTile(toTile.name);
+                            StartCoroutine(swapMinor(blackMinor, fromTile)); // ...and the partner takes the square it left
                             if (gameHandler.TrinketInv.Contains(TrinketID2))
                             {
                                 StartCoroutine(recursiveExplosion(fromTile, true));
@@ -868,6 +869,12 @@ public class GameEventsHandler : MonoBehaviour
                 }
             }
         }
+    }
+
+    IEnumerator swapMinor(PieceInfo minor, TileInfo tile)
+    {
+        yield return null;
+        minor.MovePieceToTile(tile.name);
     }
 
     void Minefield_Init()
@@ -1030,7 +1037,7 @@ public class GameEventsHandler : MonoBehaviour
     }
     void Evil_BeadsTrigger(bool toggle)
     {
-        string TrinketID = "Anal_Beads";
+        string TrinketID = "EvilBeads";
         if (gameHandler.TrinketInv.Contains(TrinketID) && AnalBeadsTriggerred == false)
         {
             if (gameHandler.FullMoves % 8 == 0 && toggle == false)
@@ -1105,7 +1112,7 @@ public class GameEventsHandler : MonoBehaviour
         {
             if (gameHandler.FullMoves % 8 == 0 && Bypass == false)
             {
-                if (AnalBeadsTriggerred == true)
+                if (AnalBeadsTriggerred == false)
                 {
                     Regex reg_Coordinates = new Regex(@"([a-h]\d)");
                     MatchCollection coordinates = reg_Coordinates.Matches(bestMove);
@@ -1123,18 +1130,18 @@ public class GameEventsHandler : MonoBehaviour
             }
             else if (gameHandler.FullMoves % 8 != 0 || Bypass == true)
             {
-                foreach (GameObject arrow in BestMove.ToArray())
+                foreach (GameObject arrow in OkayMoves.ToArray())
                 {
                     Destroy(arrow);
                 }
-                BestMove.Clear();
+                OkayMoves.Clear();
             }
         }
     }
 
     void Explosive_EntranceInit()
     {
-        string TrinketID = "Anal_Beads";
+        string TrinketID = "ExplosiveEntrance";
         if (gameHandler.TrinketInv.Contains(TrinketID))
         {
             PieceInfo[] piecesOnBoard = GameObject.Find("/Pieces").GetComponentsInChildren<PieceInfo>();

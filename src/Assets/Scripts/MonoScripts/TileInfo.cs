@@ -84,7 +84,8 @@ public class TileInfo : MonoBehaviour
     public void ClearAllEffect(){
         string[] effects = TileEffects.ToArray();
         foreach(string eff in effects){
-            Destroy(gameObject.transform.Find(eff).gameObject);
+            Destroy(gameObject.transform.Find(eff + "(Clone)").gameObject);
         }
+        TileEffects.Clear();
     }
 }

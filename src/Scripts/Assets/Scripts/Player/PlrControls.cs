@@ -144,7 +144,7 @@ public class PlrControls : MonoBehaviour
     {       
         if(GameHandler.Phase != "Game" || !GameEventsHandler.CanPawnShop) { return; }
         
-        if (Input.GetMouseButtonDown(3))
+        if (Input.GetMouseButtonDown(2))
         {
             // query click
             cursorPos = Mouse.current.position.ReadValue();
