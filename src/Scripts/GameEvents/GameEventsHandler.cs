@@ -862,7 +862,7 @@ public class GameEventsHandler : MonoBehaviour
                             if (gameHandler.TrinketInv.Contains(TrinketID2))
                             {
                                 StartCoroutine(recursiveExplosion(fromTile, true));
-                                ExplodePiece(toTile, true);
+                                StartCoroutine(recursiveExplosion(toTile, true)); // both bishops explode once they have swapped
                             }
                         }
                     }
@@ -873,7 +873,7 @@ public class GameEventsHandler : MonoBehaviour
 
     IEnumerator swapMinor(PieceInfo minor, TileInfo tile)
     {
-        yield return null;
+        yield return new WaitForEndOfFrame();
         minor.MovePieceToTile(tile.name);
     }
 
