@@ -57,7 +57,7 @@ static class PlayerRun
     }
 
     // A save as GameHandler.SaveState writes it.
-    public static string Save(string phase, string fen, int round = 1, int coins = 0, string[] trinkets = null, int skill = 1, string seed = "ABC") =>
+    public static string Save(string phase, string fen, int round = 1, int coins = 0, string[] trinkets = null, int skill = 1, string seed = "ABC", string[] holyTiles = null) =>
         JsonConvert.SerializeObject(new
         {
             Seed = seed, Phase = phase, Round = round, refreshCount = 0, randomCount = 0, FEN = fen, WhiteTurn = fen.Split(' ')[1],
@@ -65,7 +65,7 @@ static class PlayerRun
             CastlingRightsWhite = new string(fen.Split(' ')[2].Where(char.IsUpper).ToArray()),
             castlingRights = fen.Split(' ')[2], enPassantTile = fen.Split(' ')[3], HalfMoves = int.Parse(fen.Split(' ')[4]),
             FullMoves = int.Parse(fen.Split(' ')[5]), TrinketInv = trinkets ?? new string[0], Coins = coins, PlayWhite = true,
-            HolyTiles = new string[0], BlackELO = skill, BlackDepth = 6, BlackLines = 5, BlackBestLine = 3, BlackForceMate = false,
+            HolyTiles = holyTiles ?? new string[0], BlackELO = skill, BlackDepth = 6, BlackLines = 5, BlackBestLine = 3, BlackForceMate = false,
             BlackRandomMoves = false, BlackChanceBestMove = 0, BlackIncludeBestMove = false,
         });
 }
