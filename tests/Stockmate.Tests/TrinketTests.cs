@@ -110,9 +110,10 @@ public class TrinketTests
     [Fact]
     public void CapturesSpawnPiecesAndPayMore()
     {
-        Result king = Play("press ContinueBtn; wait 5; click e1; click e2; wait 4; show",
+        // After a trip to the main menu, so that the trinkets of the scene before act no more
+        Result king = Play("press ContinueBtn; wait 4; key esc; press /Shop/QuickMenu/MainMenu; wait 2; press ContinueBtn; wait 5; click e1; click e2; wait 4; show",
             Save("Game", "4k3/8/8/8/8/8/4n3/4K3 w - - 0 1", trinkets: new[] { "KingWill", "moreGold" }));
-        Assert.Equal('N', king.Board[5][4]);
+        Assert.Equal("....N...", king.Board[5]);
         Assert.Contains("/HUD/Coins/Text: 4G", king.Output);
         Result cleric = Play("press ContinueBtn; wait 5; click b3; click d5; wait 4; show",
             Save("Game", "4k3/8/8/3p4/8/1H6/8/4K3 w - - 0 1", seed: "01", trinkets: new[] { "ClericError" }));

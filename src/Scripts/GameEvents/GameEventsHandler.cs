@@ -52,6 +52,18 @@ public class GameEventsHandler : MonoBehaviour
         PlrControls.OnPawnShop += PawnShop;
     }
 
+    void OnDestroy()
+    {
+        // The events are static: a scene loaded again must not keep this handler subscribed
+        GameHandler.RoundStartTrigger -= OnRoundStart;
+        GameHandler.BlackTurnTrigger -= OnBlackTurn;
+        GameHandler.WhiteTurnTrigger -= OnWhiteTurn;
+        GameHandler.GetSpecialMovesTrigger -= GetSpecialMoves;
+        GameHandler.PieceMovedTrigger -= OnPieceMoves;
+        GameHandler.BeforeWhiteTurnTrigger -= BeforeWhiteTurn;
+        PlrControls.OnPawnShop -= PawnShop;
+    }
+
     private string OnRoundStart(string fen)
     {
         Init_Wazir();
