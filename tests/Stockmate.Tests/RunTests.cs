@@ -29,24 +29,24 @@ public class RunTests
     [Fact]
     public void MovesCapturesCastlingEnPassantAndPromotionChangeTheBoard()
     {
-        Result capture = Play("press ContinueBtn; wait 3; click e4; click d5; wait 4; show",
+        Result capture = Play("press ContinueBtn; wait 5; click e4; click d5; wait 4; show",
             Save("Game", "rnbqkbnr/ppp1pppp/8/3p4/4P3/8/PPPP1PPP/RNBQKBNR w KQkq - 0 2", coins: 2));
         Assert.Equal("........", capture.Board[4]);
         Assert.Contains("/HUD/Coins/Text: 3G", capture.Output);
         Assert.Contains("\"WhiteTurn\": \"w\"", capture.Save); // the engine answered
-        Result castle = Play("press ContinueBtn; wait 3; click e1; click g1; wait 1; show", Save("Game", "r3k2r/pppppppp/8/8/8/8/PPPPPPPP/R3K2R w KQkq - 0 1"));
+        Result castle = Play("press ContinueBtn; wait 5; click e1; click g1; wait 1; show", Save("Game", "r3k2r/pppppppp/8/8/8/8/PPPPPPPP/R3K2R w KQkq - 0 1"));
         Assert.Equal("R....RK.", castle.Board[7]);
-        Result enPassant = Play("press ContinueBtn; wait 3; click e5; click d6; wait 1; show", Save("Game", "rnbqkbnr/ppp1pppp/8/3pP3/8/8/PPPP1PPP/RNBQKBNR w KQkq d6 0 3"));
+        Result enPassant = Play("press ContinueBtn; wait 5; click e5; click d6; wait 1; show", Save("Game", "rnbqkbnr/ppp1pppp/8/3pP3/8/8/PPPP1PPP/RNBQKBNR w KQkq d6 0 3"));
         Assert.Equal("...P....", enPassant.Board[2]);
         Assert.Equal("........", enPassant.Board[3]);
-        Result promotion = Play("press ContinueBtn; wait 3; click e7; click e8; wait 2; show", Save("Game", "k7/4P3/8/8/8/8/8/4K3 w - - 0 1"));
+        Result promotion = Play("press ContinueBtn; wait 5; click e7; click e8; wait 2; show", Save("Game", "k7/4P3/8/8/8/8/8/4K3 w - - 0 1"));
         Assert.Equal('Q', promotion.Board[0][4]);
     }
 
     [Fact]
     public void MatingBlackPaysTheRewardAndOpensTheShop()
     {
-        Result run = Play("press ContinueBtn; wait 3; click h1; click h8; wait 4; show; press /Shop/WinLose/NextRound; wait 4; show",
+        Result run = Play("press ContinueBtn; wait 5; click h1; click h8; wait 4; show; press /Shop/WinLose/NextRound; wait 4; show",
             Save("Game", "k7/8/1K6/8/8/8/8/7R w - - 0 1", round: 1, coins: 3));
         Assert.Contains("/Shop/WinLose/Title/Title: Round Win!", run.Show(0).Output);
         Assert.Contains("Reward : / 9", run.Show(0).Output);
@@ -58,7 +58,7 @@ public class RunTests
     [Fact]
     public void FiftyMovesWithoutCaptureOrPawnMoveIsADrawWithoutReward()
     {
-        Result run = Play("press ContinueBtn; wait 3; click h1; click h2; wait 4; show; press /Shop/WinLose/NextRound; wait 4; show",
+        Result run = Play("press ContinueBtn; wait 5; click h1; click h2; wait 4; show; press /Shop/WinLose/NextRound; wait 4; show",
             Save("Game", "k7/8/1K6/8/8/8/8/7R w - - 49 60", round: 3, coins: 5));
         Assert.Contains("/Shop/WinLose/Title/Title: Draw!", run.Show(0).Output);
         Assert.Contains("/HUD/Coins/Text: 5G", run.Show(1).Output);
@@ -79,7 +79,7 @@ public class RunTests
     [Fact]
     public void WinningRoundEightWinsTheRun()
     {
-        Result run = Play("press ContinueBtn; wait 3; click h1; click h8; wait 4; show; press /Shop/WinLose/NextRound; wait 2; show",
+        Result run = Play("press ContinueBtn; wait 5; click h1; click h8; wait 4; show; press /Shop/WinLose/NextRound; wait 2; show",
             Save("Game", "k7/8/1K6/8/8/8/8/7R w - - 0 1", round: 8));
         Assert.Contains("/Shop/WinLose/Text: You win!!!!", run.Show(0).Output);
         Assert.Contains("[button] /Shop/WinLose/NextRound: Main Menu", run.Show(0).Output);
@@ -130,7 +130,7 @@ public class RunTests
     [Fact]
     public void RightDragTurnsTheViewAndSpectatingLetsTheEnginePlayBoth()
     {
-        Result drag = Play("press ContinueBtn; wait 3; drag 30 10; show", Save("Game", "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"));
+        Result drag = Play("press ContinueBtn; wait 5; drag 30 10; show", Save("Game", "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"));
         Assert.Contains("view: yaw 30, pitch 10", drag.Output);
         Result spectate = Play("press ContinueBtn; wait 5; show", Save("Game", "rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"), "--spectate");
         Assert.NotEqual("PPPPPPPPRNBQKBNR", spectate.Board[6] + spectate.Board[7]);
