@@ -194,6 +194,7 @@ static class Program
                 Console.WriteLine($"[button] {at}: {string.Join(" | ", b.GetComponentsInChildren<Text>().Select(t => Plain(t.text)).Where(t => t != ""))}{(b.interactable ? "" : " (not interactable)")}");
             else if (g.GetComponent<InputField>() is InputField f) Console.WriteLine($"[input] {at}: {f.text}");
             else if (g.GetComponent<TrinketIcons>() != null) Console.WriteLine($"[icon] {at}");
+            else if (g.name == "EvalWhite") Console.WriteLine($"[bar] {at}: {-((RectTransform)g.transform).sizeDelta.y:F0}");
             else
             {
                 string text = g.GetComponent<Text>()?.text ?? g.GetComponent<TextMeshProUGUI>()?.text;

@@ -90,7 +90,7 @@ static class Scene
 
         // GUI shown during a round
         Transform gui = Panel("GUI", null, 0, 0, 1920, 1080);
-        Panel("Evaluation", gui, -900, 0).gameObject.AddComponent<TextMeshProUGUI>().text = "0";
+        Panel("Evaluation", gui, -900, 0).gameObject.AddComponent<TextMeshProUGUI>();
         Panel("EvalWhite", Panel("EvalBlack", gui, -850, 0, 35, 508), 0, 0, 35, 254);
         // Gold, round and skill stay in sight in the shop too (the scripts show them there while /GUI is hidden)
         Transform hud = Panel("HUD", null, 0, 0, 1920, 1080);

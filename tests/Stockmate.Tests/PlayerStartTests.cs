@@ -23,6 +23,8 @@ public class PlayerStartTests
         Assert.Contains("Trinket(Clone)#1: Friend From the Desert", run.Show(1).Output);
         PlayerRun.Result round = run.Show(2);
         Assert.Contains("/HUD/Round/Text: Round / 1/8", round.Output);
+        Assert.Matches(@"/GUI/Evaluation: -?\d", round.Output); // the engine's hint search evaluated the position
+        Assert.Matches(@"\[bar\] /GUI/EvalBlack/EvalWhite: \d+", round.Output);
         Assert.Equal(new[] { "rnbqkbnr", "pppppppp", "........", "........", "........", "........", "PPPPPPPP", "RCBQKBNR" }, round.Board);
         Assert.Equal("e3 e4", run.Show(3).Markers('*'));
         Assert.Contains("[button] /Shop/QuickMenu/Resume", run.Show(4).Output);
