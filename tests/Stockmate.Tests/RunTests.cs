@@ -104,6 +104,14 @@ public class RunTests
     }
 
     [Fact]
+    public void ABossRoundIsShownInRed()
+    {
+        Result run = Play("press ContinueBtn; wait 4; press /Shop/NextRound; wait 4; show", Save("Shop", "8/8/8/8/8/8/8/8 w - - 0 1", round: 2, seed: "B"));
+        Assert.Contains("/HUD/Round/Text: [#ff0000]Round / 2/8", run.Output);
+        Assert.Equal("rnhqkbnr", run.Board[0]); // round 2's fifth position
+    }
+
+    [Fact]
     public void BackpackInfoLogAndQuickMenu()
     {
         Result run = Play("press ContinueBtn; wait 3; press /Shop/BackpackBtn; hover TrinketIcon(Clone)#1; show; unhover; press /Shop/Backpack/Close; show; " +
