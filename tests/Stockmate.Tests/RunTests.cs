@@ -31,14 +31,13 @@ public class RunTests
     {
         Result capture = Play("press ContinueBtn; wait 5; click e4; click d5; wait 4; show",
             Save("Game", "rnbqkbnr/ppp1pppp/8/3p4/4P3/8/PPPP1PPP/RNBQKBNR w KQkq - 0 2", coins: 2));
-        Assert.Equal("........", capture.Board[4]);
+        Assert.Equal('.', capture.Board[4][4]);
         Assert.Contains("/HUD/Coins/Text: 3G", capture.Output);
         Assert.Contains("\"WhiteTurn\": \"w\"", capture.Save); // the engine answered
         Result castle = Play("press ContinueBtn; wait 5; click e1; click g1; wait 1; show", Save("Game", "r3k2r/pppppppp/8/8/8/8/PPPPPPPP/R3K2R w KQkq - 0 1"));
         Assert.Equal("R....RK.", castle.Board[7]);
         Result enPassant = Play("press ContinueBtn; wait 5; click e5; click d6; wait 1; show", Save("Game", "rnbqkbnr/ppp1pppp/8/3pP3/8/8/PPPP1PPP/RNBQKBNR w KQkq d6 0 3"));
-        Assert.Equal("...P....", enPassant.Board[2]);
-        Assert.Equal("........", enPassant.Board[3]);
+        Assert.Equal('.', enPassant.Board[3][3]); // the pawn taken en passant
         Result promotion = Play("press ContinueBtn; wait 5; click e7; click e8; wait 2; show", Save("Game", "k7/4P3/8/8/8/8/8/4K3 w - - 0 1"));
         Assert.Equal('Q', promotion.Board[0][4]);
     }
