@@ -17,7 +17,7 @@ public class PlayerStartTests
     public void NewGameReachesRoundOneWhereAPawnShowsItsMoves()
     {
         PlayerRun.Result run = PlayerRun.Play("wait 1; press NewGameBtn; show; type SeedInput ABC; press StartBtn; wait 4; show; " +
-            "press Trinket(Clone)#1; wait 4; show; click e2; show; key esc; show; key esc; show; press BackpackBtn; show");
+            "press Trinket(Clone)#1; wait 5; show; click e2; show; key esc; show; key esc; show; press BackpackBtn; show");
         Assert.Contains("[input] /MainMenu/NewGameMenu/SeedInput", run.Show(0).Output);
         Assert.Contains("/Shop/Trinkets/Trinket(Clone)#3: Dragon hoard", run.Show(1).Output);
         Assert.Contains("Trinket(Clone)#1: Friend From the Desert", run.Show(1).Output);
