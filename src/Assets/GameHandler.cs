@@ -1271,8 +1271,8 @@ public class GameHandler : MonoBehaviour
     public void RefreshShop()
     {
         if (Phase != "Shop") { return; };
-        if (Coins < ((refreshCount * 2) + shopController.baseRefreshCost)){ return; } // the more you refresh the more it costs use ressources wisely.
         int TotalTransaction = (refreshCount * 2) + shopController.baseRefreshCost;
+        if (Coins < TotalTransaction){ return; } // the more you refresh the more it costs use ressources wisely.
         refreshCount += 1;
         shopController.refreshShop();
         Coins -= TotalTransaction;

@@ -53,7 +53,7 @@ static class Program
             Find("/PlrController").First().GetComponent<StarterAssetsInputs>().look = Vector2.zero;
         }
         // Like a loading screen: typed commands wait until the game's engine has started.
-        Stockfish engine = Find("/GameHandler").FirstOrDefault()?.GetComponent<Stockfish>();
+        Stockfish engine = GameObject.Find("/GameHandler")?.GetComponent<Stockfish>();
         if (engine != null && !engine.IsReady) return;
         if (Now < waitUntil || !lines.TryTake(out string line)) return;
         string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -184,12 +184,12 @@ static class Program
         GameObject target = Find("/PlrController/CameraTarget").FirstOrDefault();
         if (target != null) Console.WriteLine($"view: yaw {target.transform.eulerAngles.y:F0}, pitch {target.transform.eulerAngles.x:F0}");
         Dictionary<string, int> seen = new Dictionary<string, int>();
+        Dictionary<string, int> counts = StandIn.AllObjects().Where(o => o.activeInHierarchy).GroupBy(PathOf).ToDictionary(p => p.Key, p => p.Count());
         foreach (GameObject g in StandIn.AllObjects().Where(OnScreen))
         {
             string path = PathOf(g);
             int k = seen[path] = seen.GetValueOrDefault(path) + 1;
-            int count = StandIn.AllObjects().Count(o => o.activeInHierarchy && PathOf(o) == path);
-            string at = count > 1 ? path + "#" + k : path;
+            string at = counts[path] > 1 ? path + "#" + k : path;
             if (g.GetComponent<Button>() is Button b)
                 Console.WriteLine($"[button] {at}: {string.Join(" | ", b.GetComponentsInChildren<Text>().Select(t => Plain(t.text)).Where(t => t != ""))}{(b.interactable ? "" : " (not interactable)")}");
             else if (g.GetComponent<InputField>() is InputField f) Console.WriteLine($"[input] {at}: {f.text}");

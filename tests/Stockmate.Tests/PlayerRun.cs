@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -16,11 +17,11 @@ static class PlayerRun
             return new Result(shows[k < 0 ? shows.Length + k : k], Save);
         }
 
-        // The last `show`'s board, rank 8 first, one letter a square ('.' empty), with markers dropped.
-        public string[] Board => Output.Split('\n').Where(l => l.Length > 24 && "12345678".Contains(l[0]) && l[1] == ' ' && l[2] == ' ')
-            .TakeLast(8).Select(l => string.Concat(Enumerable.Range(0, 8).Select(i => l[4 + 3 * i]))).ToArray();
-        public string Markers(char marker) => string.Join(" ", Output.Split('\n').Where(l => l.Length > 24 && "12345678".Contains(l[0]) && l[1] == ' ' && l[2] == ' ')
-            .TakeLast(8).SelectMany(l => Enumerable.Range(0, 8).Where(i => l[3 + 3 * i] == marker).Select(i => $"{(char)('a' + i)}{l[0]}")).OrderBy(s => s));
+        // The last `show`'s board lines, rank 8 first: a marker and a letter a square.
+        IEnumerable<string> BoardLines => Output.Split('\n').Where(l => l.Length > 24 && "12345678".Contains(l[0]) && l[1] == ' ' && l[2] == ' ').TakeLast(8);
+        // The board, one letter a square ('.' empty), with markers dropped.
+        public string[] Board => BoardLines.Select(l => string.Concat(Enumerable.Range(0, 8).Select(i => l[4 + 3 * i]))).ToArray();
+        public string Markers(char marker) => string.Join(" ", BoardLines.SelectMany(l => Enumerable.Range(0, 8).Where(i => l[3 + 3 * i] == marker).Select(i => $"{(char)('a' + i)}{l[0]}")).OrderBy(s => s));
     }
 
     static readonly string Root = FindRoot();
