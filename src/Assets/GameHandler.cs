@@ -466,10 +466,15 @@ public class GameHandler : MonoBehaviour
                 updateRoundDisplay();
                 updateSkillDisplay();
                 GotoShop();
-            } else if (Phase == "RoundWin"){
-                RoundOver("Win");
-            } else if (Phase == "RoundDraw" ){
-                RoundOver("Draw");
+            } else if (Phase == "RoundWin" || Phase == "RoundDraw" ){
+                BlackLevel = Convert.ToInt32((System.Int64)gameSettings["BlackELO"]);
+                coinDisplay.transform.parent.gameObject.SetActive(true);
+                roundDisplay.transform.parent.gameObject.SetActive(true);
+                SkillDisplay.transform.parent.gameObject.SetActive(true);
+                updateCoinDisplay();
+                updateRoundDisplay();
+                updateSkillDisplay();
+                RoundOver(Phase == "RoundWin" ? "Win" : "Draw");
             }
 
         }
@@ -871,7 +876,7 @@ public class GameHandler : MonoBehaviour
                         castlingRights = CastlingRightsWhite + CastlingRightsBlack;
                     }
                 }
-            } else
+            } else if (pieceToMove.PieceName != "Pawn" && pieceToMove.PieceName != "Sergeant")
             {
                 HalfMoves += 1;// update the half moves variable if no capture has occured.
             }
@@ -1258,13 +1263,13 @@ public class GameHandler : MonoBehaviour
     {
         Phase = "Shop";
         StartCoroutine(MainMenuIdle());
-        refreshCount = 0;
         shopController.enterShopping(3);
     }
     public void ExitShop()
     {
         if(Phase != "Shop"){return;}
         Phase = "Intermission Game";
+        refreshCount = 0; // the next shop's refreshes start at the base price again; a Continue in this one keeps its count
         shopController.exitShopping();
     }
 

@@ -38,8 +38,9 @@ public class RunTests
         Assert.Equal("R....RK.", castle.Board[7]);
         Result enPassant = Play("press ContinueBtn; wait 5; click e5; click d6; wait 1; show", Save("Game", "rnbqkbnr/ppp1pppp/8/3pP3/8/8/PPPP1PPP/RNBQKBNR w KQkq d6 0 3"));
         Assert.Equal('.', enPassant.Board[3][3]); // the pawn taken en passant
-        Result promotion = Play("press ContinueBtn; wait 5; click e7; click e8; wait 2; show", Save("Game", "k7/4P3/8/8/8/8/8/4K3 w - - 0 1"));
+        Result promotion = Play("press ContinueBtn; wait 5; click e7; click e8; wait 5; show", Save("Game", "k7/4P3/8/8/8/8/8/4K3 w - - 0 1"));
         Assert.Equal('Q', promotion.Board[0][4]);
+        Assert.Contains(" w - - 1 2\"", promotion.Save); // the pawn's move restarted the half-move clock, the king's answer counts one
     }
 
     [Fact]
@@ -90,7 +91,7 @@ public class RunTests
     public void ShopSellsForGoldRefreshesAtItsPriceAndStartsTheNextRound()
     {
         Result run = Play("press ContinueBtn; wait 5; show; press Trinket(Clone)#1; wait 1; press Trinket(Clone)#1; wait 1; show; " +
-            "press /Shop/Refresh; wait 6; show; press /Shop/NextRound; wait 4; show",
+            "press /Shop/Refresh; wait 6; show; key esc; press /Shop/QuickMenu/MainMenu; wait 2; press ContinueBtn; wait 4; show; press /Shop/NextRound; wait 4; show",
             Save("Shop", "8/8/8/8/8/8/8/8 w - - 0 1", round: 2, coins: 12, skill: 3));
         Assert.Contains("Trinket(Clone)#1: Friend From the Desert | Round Start Trigger | Neigh... | - Replaces the a knight by a Camel. / - Prioritizes queenside knight. / - Camels move in a very big L shape (3,2) | 8G", run.Show(0).Output);
         Assert.Contains("/HUD/Coins/Text: 4G", run.Show(1).Output);
@@ -98,7 +99,8 @@ public class RunTests
         Assert.Contains("/HUD/Coins/Text: 1G", run.Show(2).Output);
         Assert.Contains("[button] /Shop/Refresh: Refresh : 5G", run.Show(2).Output);
         Assert.DoesNotContain("Clerical Error", run.Show(2).Output);
-        Assert.Contains("/HUD/Skill/Text: Skill / 4/20", run.Show(3).Output);
+        Assert.Contains("[button] /Shop/Refresh: Refresh : 5G", run.Show(3).Output); // Continue keeps the refresh price
+        Assert.Contains("/HUD/Skill/Text: Skill / 4/20", run.Show(4).Output);
         Assert.Contains("\"From_Desert\"", run.Save);
     }
 
@@ -129,9 +131,10 @@ public class RunTests
     [Fact]
     public void ContinueAfterARoundsEndShowsItsDialogAgain()
     {
-        Result run = Play("press ContinueBtn; wait 2; show", Save("RoundWin", "8/8/8/8/8/8/8/8 w - - 0 1", round: 4));
-        Assert.Contains("/Shop/WinLose/Title/Title: Round Win!", run.Output);
-        Assert.Contains("Round : 5", run.Output);
+        Result run = Play("press ContinueBtn; wait 2; show; press /Shop/WinLose/NextRound; wait 4; show", Save("RoundWin", "8/8/8/8/8/8/8/8 w - - 0 1", round: 4, skill: 6));
+        Assert.Contains("/Shop/WinLose/Title/Title: Round Win!", run.Show(0).Output);
+        Assert.Contains("Round : 5", run.Show(0).Output);
+        Assert.Contains("/HUD/Skill/Text: Skill / 6/20", run.Show(1).Output); // the shop shows the HUD with the saved skill
     }
 
     [Fact]

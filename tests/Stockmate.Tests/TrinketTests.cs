@@ -93,8 +93,9 @@ public class TrinketTests
         Assert.Equal(1, Count(entrance.Board, 'h')); // so are archbishops
         Assert.Equal(0, Count(entrance.Board, 'r') + Count(entrance.Board, 'P'));
         Result vestments = Play("press ContinueBtn; wait 6; show",
-            Save("Game", "4k3/8/8/8/4p3/3H4/8/4K3 b - - 0 1", skill: 20, trinkets: new[] { "Vestments" }));
+            Save("Game", "4k3/8/8/8/8/3p4/4H3/3RKQ2 b - - 0 2", skill: 20, trinkets: new[] { "Vestments" }));
         Assert.Equal(2, string.Concat(vestments.Board).Count(char.IsLetter)); // the pawn that took the archbishop blew up with it
+        Assert.Equal("....K...", vestments.Board[7]); // but the king stays
     }
 
     [Fact]

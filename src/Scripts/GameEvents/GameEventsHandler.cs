@@ -98,6 +98,7 @@ public class GameEventsHandler : MonoBehaviour
         Explosive_EntranceInit();
         Minefield_Init();
         ArchBlessingInit();
+        VestmentsInit();
         DragonHoardInit();
         ICBM_Init();
         Anal_Beads(bm, false);
@@ -110,6 +111,7 @@ public class GameEventsHandler : MonoBehaviour
         ExplosiveResistantPieces.Clear();
         Explosive_EntranceInit();
         ArchBlessingInit();
+        VestmentsInit();
         fen = Holy_Light(fen, true);
 
         return fen;
@@ -1393,6 +1395,22 @@ public class GameEventsHandler : MonoBehaviour
         }
     }
 
+    void VestmentsInit()
+    {
+        string TrinketID = "Vestments";
+        if (gameHandler.TrinketInv.Contains(TrinketID))
+        {
+            PieceInfo[] piecesOnBoard = GameObject.Find("/Pieces").GetComponentsInChildren<PieceInfo>();
+            foreach (PieceInfo piece in piecesOnBoard)
+            {
+                if (piece.isWhite && piece.PieceName == "King")
+                {
+                    ExplosiveResistantPieces.Add(piece);
+                }
+            }
+        }
+    }
+
     void Vestments(string to, PieceInfo piece)
     {
         string TrinketID = "Vestments";
@@ -1404,6 +1422,7 @@ public class GameEventsHandler : MonoBehaviour
                 PieceInfo checkwhite = tile.PieceOccupied;
                 if (checkwhite.isWhite && checkwhite.PieceName == "Archbishop")
                 {
+                    VestmentsInit(); // the explosion does not affect the king
                     ExplodePiece(tile, true);
                 }
             }
