@@ -1165,6 +1165,7 @@ public class GameHandler : MonoBehaviour
             return;
         }
         
+        while (GEH.ExplosionsPending > 0) { await WaitAsync(100); } // a blast set off by black's move (Vestments) lands first
         await WaitAsync(250);
         //Retrieve King attacking status
         FEN = TransformBoardToFEN();

@@ -92,10 +92,11 @@ public class TrinketTests
         Assert.Equal(1, Count(entrance.Board, 'q')); // black's queen is immune to the promotion blast
         Assert.Equal(1, Count(entrance.Board, 'h')); // so are archbishops
         Assert.Equal(0, Count(entrance.Board, 'r') + Count(entrance.Board, 'P'));
-        Result vestments = Play("press ContinueBtn; wait 6; show",
+        Result vestments = Play("press ContinueBtn; wait 6; show; click e1; click f1; wait 1; show",
             Save("Game", "4k3/8/8/8/8/3p4/4H3/3RKQ2 b - - 0 2", skill: 20, trinkets: new[] { "Vestments" }));
-        Assert.Equal(2, string.Concat(vestments.Board).Count(char.IsLetter)); // the pawn that took the archbishop blew up with it
-        Assert.Equal("....K...", vestments.Board[7]); // but the king stays
+        Assert.Equal(2, string.Concat(vestments.Show(0).Board).Count(char.IsLetter)); // the pawn that took the archbishop blew up with it
+        Assert.Equal("....K...", vestments.Show(0).Board[7]); // but the king stays
+        Assert.Equal(".....K..", vestments.Board[7]); // and white's moves are read after the blast: the king goes to f1, where the queen stood
     }
 
     [Fact]

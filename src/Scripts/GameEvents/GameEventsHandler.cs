@@ -33,6 +33,7 @@ public class GameEventsHandler : MonoBehaviour
     public List<PieceInfo> ExplosiveResistantPieces = new List<PieceInfo>();
     public int EvilBeadsGoodChance = 15;
     public bool IsDoneWithWhiteTurn = true;
+    public int ExplosionsPending; // blasts still to land: white's turn reads the board after them
     public bool EvilBeadsTriggerred;
     public bool AnalBeadsTriggerred;
     public int PromotionRankReduced;
@@ -1438,6 +1439,7 @@ public class GameEventsHandler : MonoBehaviour
 
     async void ExplodePiece(TileInfo tile, bool recursive)
     {
+        ExplosionsPending += 1;
         Vector3 explosionPos = tile.transform.position + new Vector3(0, 3, 0);
         List<PieceInfo> piecesToDestroy = new List<PieceInfo>();
         if (tile.PieceOccupied)
@@ -1494,6 +1496,7 @@ public class GameEventsHandler : MonoBehaviour
         {
             await gameHandler.WaitAsync(1000);
         }
+        ExplosionsPending -= 1;
     }
 
 
