@@ -505,6 +505,7 @@ public class GameHandler : MonoBehaviour
         Regex whiteReg = new Regex("(K?)(Q?)");
         Regex blackReg = new Regex("(k?)(q?)");
         this.castlingRights = Castling;
+        this.CastlingRightsBlack = this.CastlingRightsWhite = ""; // a colour the FEN doesn't list has no rights
         MatchCollection mBlack = blackReg.Matches(this.castlingRights);
         MatchCollection mWhite = whiteReg.Matches(this.castlingRights);
         foreach (Match castle in mBlack)
@@ -931,9 +932,9 @@ public class GameHandler : MonoBehaviour
         int NumberOfApparition = 0;
         foreach (string fenLog in FenLog){
             if (fenLog == onlyReptitionPart) {NumberOfApparition += 1;}
-            if (NumberOfApparition == 3){break;}
+            if (NumberOfApparition == 2){break;}
         }
-        if (NumberOfApparition == 3){
+        if (NumberOfApparition == 2){
             Phase = "RoundDraw";
             RoundOver("Draw");
             return;
@@ -946,7 +947,7 @@ public class GameHandler : MonoBehaviour
 
         await WaitAsync(1000);//wait for the movement to take place
         // Check for 50 move Rules
-        if (HalfMoves == 50)
+        if (HalfMoves == 100)
         {
             return false;
         }
@@ -1041,9 +1042,9 @@ public class GameHandler : MonoBehaviour
         int NumberOfApparition = 0;
         foreach (string fenLog in FenLog){
             if (fenLog == onlyReptitionPart) {NumberOfApparition += 1;}
-            if (NumberOfApparition == 3){break;}
+            if (NumberOfApparition == 2){break;}
         }
-        if (NumberOfApparition == 3){
+        if (NumberOfApparition == 2){
             Debug.Log("Draw by repitition");
             return false;
         }
@@ -1059,7 +1060,7 @@ public class GameHandler : MonoBehaviour
     {
         await WaitAsync(1250);//wait for the movement to take place
 
-        if (HalfMoves == 50)
+        if (HalfMoves == 100)
         {
             Debug.Log("Draw by 50 move rule");
             Phase = "RoundDraw";
@@ -1134,9 +1135,9 @@ public class GameHandler : MonoBehaviour
         int NumberOfApparition = 0;
         foreach (string fenLog in FenLog){
             if (fenLog == onlyReptitionPart) {NumberOfApparition += 1;}
-            if (NumberOfApparition == 3){break;}
+            if (NumberOfApparition == 2){break;}
         }
-        if (NumberOfApparition == 3){
+        if (NumberOfApparition == 2){
             Debug.Log("Draw by repitition");
             Phase = "RoundDraw";
             RoundOver("Draw");
@@ -1158,7 +1159,7 @@ public class GameHandler : MonoBehaviour
             }
         }
         // CHECK HALFMOVES
-        if (HalfMoves == 50)
+        if (HalfMoves == 100)
         {
             Phase = "RoundDraw";
             RoundOver("Draw");
@@ -1290,6 +1291,7 @@ public class GameHandler : MonoBehaviour
     public async void StartGame(string fen)
     {
         FEN = fen;
+        FenLog.Clear(); // repetitions count within this round only
         LoadFEN(FEN);
         DoubleCheckBoard();
         Phase = "Game";
@@ -1452,6 +1454,10 @@ public class GameHandler : MonoBehaviour
         SaveState();
         FailSafeToSave = true;
         SceneManager.LoadScene(0);
+    }
+    void OnDestroy()
+    {
+        Application.wantsToQuit -= FailSafeSave; // the event is static: a scene loaded again must not keep this handler
     }
     public bool FailSafeSave()
     {

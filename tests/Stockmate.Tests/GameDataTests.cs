@@ -23,7 +23,8 @@ public class GameDataTests
             Assert.Equal(firstBoss, RoundsFENSetup.Rounds[round].Count == 5 && RoundsFENSetup.Rounds[round][5] == first);
         }
         Assert.Equal(16, gh.randomCount);
-        Assert.All(RoundsFENSetup.Rounds.Values.SelectMany(r => r.Values), fen => Assert.Equal(8, fen.Split(' ')[0].Split('/').Length));
+        // eight ranks of eight squares each
+        Assert.All(RoundsFENSetup.Rounds.Values.SelectMany(r => r.Values), fen => Assert.Equal(Enumerable.Repeat(8, 8), fen.Split(' ')[0].Split('/').Select(rank => rank.Sum(c => char.IsDigit(c) ? c - '0' : 1))));
     }
 
     [Fact]

@@ -59,7 +59,7 @@ public class RunTests
     public void FiftyMovesWithoutCaptureOrPawnMoveIsADrawWithoutReward()
     {
         Result run = Play("press ContinueBtn; wait 5; click h1; click h2; wait 4; show; press /Shop/WinLose/NextRound; wait 4; show",
-            Save("Game", "k7/8/1K6/8/8/8/8/7R w - - 49 60", round: 3, coins: 5));
+            Save("Game", "k7/8/1K6/8/8/8/8/7R w - - 99 60", round: 3, coins: 5)); // the 100th half-move
         Assert.Contains("/Shop/WinLose/Title/Title: Draw!", run.Show(0).Output);
         Assert.Contains("/HUD/Coins/Text: 5G", run.Show(1).Output);
         Assert.Contains("/HUD/Round/Text: Round / 4/8", run.Show(1).Output);
@@ -105,11 +105,14 @@ public class RunTests
     }
 
     [Fact]
-    public void ABossRoundIsShownInRed()
+    public void ABossRoundIsShownInRedAndEvaluatedFromWhitesSide()
     {
-        Result run = Play("press ContinueBtn; wait 4; press /Shop/NextRound; wait 4; show", Save("Shop", "8/8/8/8/8/8/8/8 w - - 0 1", round: 2, seed: "B"));
-        Assert.Contains("/HUD/Round/Text: [#ff0000]Round / 2/8", run.Output);
-        Assert.Equal("rnhqkbnr", run.Board[0]); // round 2's fifth position
+        string looks = string.Concat(Enumerable.Repeat("; wait 0.2; show", 20)); // black's search (skill 20: its best move) is shown from its reply until the hint's
+        Result run = Play("press ContinueBtn; wait 4; press /Shop/NextRound; wait 4; show; click a2; click a3" + looks, Save("Shop", "8/8/8/8/8/8/8/8 w - - 0 1", round: 2, skill: 19, seed: "B"));
+        Assert.Contains("/HUD/Round/Text: [#ff0000]Round / 2/8", run.Show(0).Output);
+        Assert.Equal("rnhqkbnr", run.Show(0).Board[0]); // round 2's fifth position
+        Assert.Contains("\"WhiteTurn\": \"w\"", run.Save); // black replied
+        Assert.All(Regex.Matches(run.Output, "/GUI/Evaluation: (.*)"), m => Assert.StartsWith("-", m.Groups[1].Value)); // black is ahead, whoever searched
     }
 
     [Fact]

@@ -27,6 +27,8 @@ public class TrinketTests
         Result ferz = Play(NextRound, Save("Shop", "8/8/8/8/8/8/8/8 w - - 0 1", trinkets: new[] { "Ferz_Curse", "From_Desert", "Double_Trouble" }));
         Assert.Equal("rnbfkbnr", ferz.Board[0]);
         Assert.Equal("RVBFKBVR", ferz.Board[7]);
+        Result eggs = Play(NextRound, Save("Shop", "8/8/8/8/8/8/8/8 w - - 0 1", trinkets: Enumerable.Repeat("Dragon_Egg", 11).Append("Holy_Light").ToArray()));
+        Assert.Equal(10, Count(eggs.Board, 'Z') + Count(eggs.Board, 'H')); // more eggs than bishops and pawns: all of them hatch
     }
 
     [Fact]

@@ -138,7 +138,7 @@ public class Stockfish : MonoBehaviour{
                 if(lineRead.Contains("cp")){
                     Regex eval = new Regex(@"(cp -?\d+)");
                     string EvalString = eval.Match(lineRead).Value;
-                    EvalString = EvalString.Split(" ")[1];
+                    EvalString = ((gameHandler.WhiteTurn == "w" ? 1 : -1) * int.Parse(EvalString.Split(" ")[1])).ToString(); // from white's side, as the mates below
                     if(!Evals.ContainsKey(Convert.ToDouble(EvalString))){
                         Evals.Add(Convert.ToDouble(EvalString), EvalString);
                     }
@@ -150,14 +150,14 @@ public class Stockfish : MonoBehaviour{
                     double isPositive = (amountMoves>0) ? 99999 : -99999;
                     EvalString = $"M{math.abs(amountMoves)}";
                     double multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
-                    if(!Evals.ContainsKey((isPositive+Math.Abs(amountMoves))*multiplyh)){
-                        Evals.Add((isPositive+Math.Abs(amountMoves))*multiplyh, EvalString);
+                    if(!Evals.ContainsKey((isPositive-amountMoves)*multiplyh)){
+                        Evals.Add((isPositive-amountMoves)*multiplyh, EvalString);
                     }   
                 }
 
                 if (lineRead.StartsWith("bestmove"))
                 {
-                    Regex chessMove = new Regex(@"((.\d)(.\d)(.))|((.\d)(.\d))");
+                    Regex chessMove = new Regex(@"((.\d)(.\d)(\S))|((.\d)(.\d))");
                     MatchCollection lin = chessMove.Matches(lineRead);
                     output = lin.Count > 0 ? lin[0].Value : null; // "bestmove (none)" when there is no move
                 }
@@ -207,7 +207,7 @@ public class Stockfish : MonoBehaviour{
             if(lineRead.Contains("cp")){
                 Regex eval = new Regex(@"(cp -?\d+)");
                 string EvalString = eval.Match(lineRead).Value;
-                EvalString = EvalString.Split(" ")[1];
+                EvalString = ((gameHandler.WhiteTurn == "w" ? 1 : -1) * int.Parse(EvalString.Split(" ")[1])).ToString(); // from white's side, as the mates below
                 if(!Evals.ContainsKey(Convert.ToDouble(EvalString))){
                     Evals.Add(Convert.ToDouble(EvalString), EvalString);
                 }
@@ -219,8 +219,8 @@ public class Stockfish : MonoBehaviour{
                 double isPositive = (amountMoves>0) ? 99999 : -99999;
                 EvalString = $"M{math.abs(amountMoves)}";
                 double multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
-                if(!Evals.ContainsKey((isPositive-Math.Abs(amountMoves))*multiplyh)){
-                    Evals.Add((isPositive-Math.Abs(amountMoves))*multiplyh, EvalString);
+                if(!Evals.ContainsKey((isPositive-amountMoves)*multiplyh)){
+                    Evals.Add((isPositive-amountMoves)*multiplyh, EvalString);
                 }   
             }
             if(!lineRead.Contains("NNUE")){
@@ -230,7 +230,7 @@ public class Stockfish : MonoBehaviour{
 
                     lineRead = lineRead.Substring(5);
                     MatchCollection searchMatch = MoveRegex.Matches(lineRead);
-                    string nextMove = chessMove.Matches(lineRead)[0].Value;
+                    string nextMove = chessMove.Match(lineRead).Value;
                     int? Evaluation = null;
                     bool IsMateIn = false;
                     Dictionary<int,string> OneLine = null;
@@ -261,15 +261,16 @@ public class Stockfish : MonoBehaviour{
                     if(OneLine != null)
                         if(Evaluation!=null)
                             if(IsMateIn){
-                                int isPositive = Evaluation>0 ? 99999 : -99999;
+                                int isPositive = Evaluation>0 ? 199999 : -99999; // a shorter mate ranks higher; only one for the side to move passes 99999 (the mate prefix)
                                 int multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
-                                if(!OneLine.ContainsKey((isPositive+Math.Abs((int)Evaluation))*multiplyh)){
-                                    OneLine.Add((isPositive+Math.Abs((int)Evaluation))*multiplyh, nextMove);
+                                if(!OneLine.ContainsKey((isPositive-(int)Evaluation)*multiplyh)){
+                                    OneLine.Add((isPositive-(int)Evaluation)*multiplyh, nextMove);
                                 }    
                             }
                             else{
-                                if(!OneLine.ContainsKey((int)Evaluation))
-                                    OneLine.Add((int)Evaluation, nextMove);                                        
+                                int multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
+                                if(!OneLine.ContainsKey((int)Evaluation*multiplyh))
+                                    OneLine.Add((int)Evaluation*multiplyh, nextMove);                                        
                             }
                                 
                         

@@ -218,7 +218,7 @@ public class GameEventsHandler : MonoBehaviour
                     }
                 }
                 // Transforming pawn into dragon bishop randomly
-                for (int i = 1; i <= amountTrinket; i++)
+                for (int i = 1; i <= amountTrinket && indexPieceReplacement.Count > 0; i++)
                 {
                     int index = gameHandler.r.Next(0, indexPieceReplacement.Count);
                     int pieceTransform = indexPieceReplacement.ToArray()[index];
@@ -249,6 +249,7 @@ public class GameEventsHandler : MonoBehaviour
 #pragma warning restore IDE0059
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[pieceTransform] = newPiece;
+                    indexPieceReplacement.Remove(pieceTransform); // Removing the index of transformed piece to not repeat it
                 }
                 fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
             }
@@ -451,12 +452,13 @@ public class GameEventsHandler : MonoBehaviour
                 }
 
                 // Promoting pawns into officers randomly
-                for (int i = 1; i <= amountTrinket; i++)
+                for (int i = 1; i <= amountTrinket && indexOriginalPiece.Count > 0; i++)
                 {
                     int index = gameHandler.r.Next(0, indexOriginalPiece.Count);
                     int pieceIndex = indexOriginalPiece.ToArray()[index];
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[pieceIndex] = newPiece;
+                    indexOriginalPiece.Remove(pieceIndex); // Removing the index of transformed piece to not repeat it
                 }
                 fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
                 return fen;
@@ -511,6 +513,7 @@ public class GameEventsHandler : MonoBehaviour
 #pragma warning restore IDE0059
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[indexSuperPawnian] = newPiece;
+                    indexOriginalPiece.Remove(indexSuperPawnian); // Removing the index of transformed piece to not repeat it
                 }
                 fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
                 return fen;
@@ -560,7 +563,7 @@ public class GameEventsHandler : MonoBehaviour
                 // Transforming queens into amazons
                 for (int i = 1; i <= amountTrinket; i++)
                 {
-                    int index = indexOriginalPiece.ToArray()[0]; // Via previous self correction, There'll always be atleast 1 queen --> Grabbing at first index
+                    int index = indexOriginalPiece.ToArray()[i - 1]; // Via previous self correction, There'll always be a queen for each trinket --> Grabbing the next one
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[index] = newPiece;
                 }

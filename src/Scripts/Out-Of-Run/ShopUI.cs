@@ -73,7 +73,7 @@ public class ShopUI : MonoBehaviour
                 windowPivotY = 0;
             }
 
-            if (infoObj.pivot != lastPivot && tweening == false)
+            if (infoObj.pivot != new Vector2(windowPivotX, windowPivotY) && tweening == false)
             {
                 tweening = true;
                 StartCoroutine(animateInfo());

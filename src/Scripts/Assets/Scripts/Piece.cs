@@ -84,7 +84,7 @@ public class PieceInfo : MonoBehaviour
         var NewTile = NewTileGO.GetComponent<TileInfo>();
         if (NewTile.PieceOccupied != null)
         {
-            Debug.Log(this.PieceName + " on " + CurrentTile.name + " takes " + NewTile.PieceOccupied.PieceName + " on " + NewTile.name);
+            Debug.Log(this.PieceName + " on " + CurrentTile?.name + " takes " + NewTile.PieceOccupied.PieceName + " on " + NewTile.name);
             Destroy(NewTile.PieceOccupied.gameObject);
         }
         NewTile.PieceOccupied = Self;

@@ -30,9 +30,9 @@ public class RoundsFENSetup : MonoBehaviour
         }},
         {4, new Dictionary<int, string>{
 			{1, "r1bqkbnr/1pp2ppp/p1np4/4p3/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
-			{2, "rnbqk1nr/pp3ppp/2p1p3/3p4/8/8/PPPPPPP/RNBQKBNR w KQkq - 0 1"},
+			{2, "rnbqk1nr/pp3ppp/2p1p3/3p4/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
 			{3, "r1bqkbnr/pppp1ppp/2n5/4p3/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
-			{4, "rnb1kbnr/pp2pppp/2pq4/3p4/8/8/PPPPPPP/RNBQKBNR w KQkq - 0 1"},
+			{4, "rnb1kbnr/pp2pppp/2pq4/3p4/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
 			{5, "rnbqkwnr/cpp2ppp/3p4/4p3/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1"},
         }},
         {5, new Dictionary<int, string>{
@@ -47,7 +47,7 @@ public class RoundsFENSetup : MonoBehaviour
 			{2, "2kr1bnr/pppq1ppp/2npb3/3p4/8/8/PPPPPPPP/RNBQKBNR w KQ - 0 1"},
 			{3, "r1bq1rk1/pppnbppp/4pn2/3p4/8/8/PPPPPPPP/RNBQKBNR w KQ - 0 1"},
 			{4, "rn1q1rk1/pppbbppp/3p1n2/4p3/8/8/PPPPPPPP/RNBQKBNR w KQ - 0 1"},
-			{5, "r1ba1rk1/ppp2pvp/2np3/3p4/8/8/PPPPPPPP/RNBQKBNR w KQ - 0 1"},
+			{5, "r1ba1rk1/ppp2pvp/2np4/3p4/8/8/PPPPPPPP/RNBQKBNR w KQ - 0 1"},
         }},
         {7, new Dictionary<int, string>{
             {1, "r2q1rk1/pp1n1ppp/2pb1n2/3p1b2/4p3/8/PPPPPPPP/RNBQKBNR w KQ - 0 1"},
