@@ -505,7 +505,6 @@ public class GameHandler : MonoBehaviour
         Regex whiteReg = new Regex("(K?)(Q?)");
         Regex blackReg = new Regex("(k?)(q?)");
         this.castlingRights = Castling;
-        this.CastlingRightsBlack = this.CastlingRightsWhite = ""; // a colour the FEN doesn't list has no rights
         MatchCollection mBlack = blackReg.Matches(this.castlingRights);
         MatchCollection mWhite = whiteReg.Matches(this.castlingRights);
         foreach (Match castle in mBlack)
@@ -522,9 +521,9 @@ public class GameHandler : MonoBehaviour
                 this.CastlingRightsWhite = castle.Value;
             }
         }
-        // if there is no castling rights clear both colours
-        this.CastlingRightsBlack = (Castling == "-") ? "" : this.CastlingRightsBlack;
-        this.CastlingRightsWhite = (Castling == "-") ? "" : this.CastlingRightsWhite;
+        // a colour with no castling rights in the FEN (or "-" for both) has none
+        this.CastlingRightsBlack = Castling.Any(char.IsLower) ? this.CastlingRightsBlack : "";
+        this.CastlingRightsWhite = Castling.Any(char.IsUpper) ? this.CastlingRightsWhite : "";
 
         this.enPassantTile = EnPassant;
         this.FullMoves = int.Parse(FullMoves);

@@ -428,7 +428,7 @@ public class GameEventsHandler : MonoBehaviour
                     check_FEN_Prefix[check_FEN_Prefix.Length - 1 - 12] = newPiece;
                     amountTrinket -= 1;
                 }
-                int amountP_fen = regex.Matches(FEN_Prefix).Count;
+                int amountP_fen = regex.Matches(string.Join("", check_FEN_Prefix)).Count; // the pawns left to promote
                 if (amountTrinket <= 0)
                 {
                     fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
@@ -452,7 +452,7 @@ public class GameEventsHandler : MonoBehaviour
                 }
 
                 // Promoting pawns into officers randomly
-                for (int i = 1; i <= amountTrinket && indexOriginalPiece.Count > 0; i++)
+                for (int i = 1; i <= amountTrinket; i++)
                 {
                     int index = gameHandler.r.Next(0, indexOriginalPiece.Count);
                     int pieceIndex = indexOriginalPiece.ToArray()[index];

@@ -25,7 +25,6 @@ public class ShopUI : MonoBehaviour
     public PlrControls plrControls;
     int windowPivotY = 1;
     int windowPivotX = 0;
-    Vector2 lastPivot = new Vector2(0, 1);
     bool tweening = false;
     public RectTransform WinLose;
     public RectTransform Logscroll;
@@ -78,7 +77,6 @@ public class ShopUI : MonoBehaviour
                 tweening = true;
                 StartCoroutine(animateInfo());
             }
-            lastPivot = infoObj.pivot;
         }
     }
     IEnumerator animateInfo()
