@@ -122,6 +122,9 @@ public class TrinketTests
         Result cleric = Play("press ContinueBtn; wait 5; click b3; click d5; wait 4; show",
             Save("Game", "4k3/8/8/3p4/8/1H6/8/4K3 w - - 0 1", seed: "01", trinkets: new[] { "ClericError" }));
         Assert.Equal('P', cleric.Board[6][4]);
+        Result kingless = Play("press ContinueBtn; wait 5; click b3; click d5; wait 4; show",
+            Save("Game", "4k3/8/8/3p4/8/1H6/8/4K3 w - - 0 10", seed: "01", trinkets: new[] { "ClericError", "DragonInvasion", "HolyTile" }));
+        Assert.Equal('H', kingless.Board[3][3]); // the invasion took the king this turn: no pawn, but the capture stands
     }
 
     [Fact]

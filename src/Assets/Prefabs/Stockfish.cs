@@ -181,7 +181,7 @@ public class Stockfish : MonoBehaviour{
             if(lineRead == null){
                 break;
             }
-            var regex = System.Text.RegularExpressions.Regex.Match(lineRead, @"([a-h][1-8][a-h][1-8])|([a-h][1-8][a-h][1-8][qrbn])");
+            var regex = System.Text.RegularExpressions.Regex.Match(lineRead, @"([a-h][1-8][a-h][1-8][qrbn])|([a-h][1-8][a-h][1-8])");
             if(regex.Success)
             {
                 LegalMoves.Add(regex.Value);

@@ -1605,7 +1605,7 @@ public class GameEventsHandler : MonoBehaviour
                 }
                 int RNGesus = gameHandler.r.Next(1, 101);
                 gameHandler.randomCount += 1;
-                if (RNGesus <= 25)
+                if (RNGesus <= 25 && king != null) // Dragon Invasion may have replaced the king this turn
                 {
                     TileInfo adjacentTile = null;
                     foreach (TileInfo currentAdjacentTile in king.CurrentTile.AdjacentTiles)
