@@ -258,17 +258,16 @@ public class Stockfish : MonoBehaviour{
                             }
                         }
                     }
+                    int multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
                     if(OneLine != null)
                         if(Evaluation!=null)
                             if(IsMateIn){
                                 int isPositive = Evaluation>0 ? 199999 : -99999; // a shorter mate ranks higher; only one for the side to move passes 99999 (the mate prefix)
-                                int multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
                                 if(!OneLine.ContainsKey((isPositive-(int)Evaluation)*multiplyh)){
                                     OneLine.Add((isPositive-(int)Evaluation)*multiplyh, nextMove);
                                 }    
                             }
                             else{
-                                int multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
                                 if(!OneLine.ContainsKey((int)Evaluation*multiplyh))
                                     OneLine.Add((int)Evaluation*multiplyh, nextMove);                                        
                             }
