@@ -10,7 +10,7 @@ public class TileInfo : MonoBehaviour
     public List<TileInfo> AdjacentTiles = new List<TileInfo>();
     public List<string> TileEffects = new List<string>();
     private string ChessAlphabet = "ABCDEFGH";
-    private string ChessColumn = "12345678";
+    private string ChessRanks = "12345678";
     public GameObject LegalDisplay;
 
     void Start(){
@@ -19,31 +19,31 @@ public class TileInfo : MonoBehaviour
         if(name.Length>2)
             return;
         TilePos = this.gameObject.name;
-        char r = TilePos[0];
-        char k = TilePos[1];
-        int o = ChessAlphabet.IndexOf(r);
-        int t = ChessColumn.IndexOf(k);
-        string UpRightPos = DoesPosExists(o-1, t+1);
-        string UpPos = DoesPosExists(o     , t+1);
-        string UpLeftPos = DoesPosExists(o+1, t+1);
+        char fileLetter = TilePos[0];
+        char rankNumber = TilePos[1];
+        int file = ChessAlphabet.IndexOf(fileLetter);
+        int rank = ChessRanks.IndexOf(rankNumber);
+        string UpLeftPos = DoesPosExists(file-1, rank+1);
+        string UpPos = DoesPosExists(file     , rank+1);
+        string UpRightPos = DoesPosExists(file+1, rank+1);
 
-        string BottomRightPos = DoesPosExists(o-1, t-1);
-        string BottomPos = DoesPosExists(o     , t-1);
-        string BottomLeftPos = DoesPosExists(o+1, t-1);
+        string BottomLeftPos = DoesPosExists(file-1, rank-1);
+        string BottomPos = DoesPosExists(file     , rank-1);
+        string BottomRightPos = DoesPosExists(file+1, rank-1);
 
-        string MiddleRightPos = DoesPosExists(o-1, t);
-        string MiddleLeftPos = DoesPosExists(o+1, t);
+        string MiddleLeftPos = DoesPosExists(file-1, rank);
+        string MiddleRightPos = DoesPosExists(file+1, rank);
 
-        UpLeft = GetTile(UpRightPos);
-        UpRight = GetTile(UpLeftPos);
+        UpLeft = GetTile(UpLeftPos);
+        UpRight = GetTile(UpRightPos);
         Up = GetTile(UpPos);
 
-        BottomLeft = GetTile(BottomRightPos);
-        BottomRight = GetTile(BottomLeftPos);
+        BottomLeft = GetTile(BottomLeftPos);
+        BottomRight = GetTile(BottomRightPos);
         Bottom = GetTile(BottomPos);   
 
-        MiddleLeft = GetTile(MiddleRightPos);
-        MiddleRight = GetTile(MiddleLeftPos);
+        MiddleLeft = GetTile(MiddleLeftPos);
+        MiddleRight = GetTile(MiddleRightPos);
         
         AdjacentTiles.Add(Up);
         AdjacentTiles.Add(UpRight);
@@ -60,7 +60,7 @@ public class TileInfo : MonoBehaviour
 
     private string DoesPosExists(int x, int y){
         try{
-            return $"{ChessAlphabet[x]}{ChessColumn[y]}";
+            return $"{ChessAlphabet[x]}{ChessRanks[y]}";
         }catch(IndexOutOfRangeException e){
             Debug.Log(e);
             return null;

@@ -71,11 +71,11 @@ public class RoundsFENSetup : MonoBehaviour
     {
         var Round_FENs = Rounds.GetValueOrDefault(round);
 
-        var Move = r.Next(1, Round_FENs.Count + 1);
+        var Position = r.Next(1, Round_FENs.Count + 1);
         gh.randomCount++;
 
-        //boss fight = random idea 5
-        if(Move == 5)
+        //boss fight = position 5
+        if(Position == 5)
         {
             gh.IsBossRound = true;
         }
@@ -84,6 +84,6 @@ public class RoundsFENSetup : MonoBehaviour
             gh.IsBossRound = false;
         }
 
-        return Round_FENs.GetValueOrDefault(Move);
+        return Round_FENs.GetValueOrDefault(Position);
     }
 }

@@ -16,8 +16,8 @@ public class SaveDataClass : MonoBehaviour
         if (File.Exists(path))
         {
             string jsonData = File.ReadAllText(path);
-            Dictionary<string, object> yourData = JsonConvert.DeserializeObject<Dictionary<string, object>>(jsonData);
-            settings = new GameSettings(yourData);
+            Dictionary<string, object> savedProperties = JsonConvert.DeserializeObject<Dictionary<string, object>>(jsonData);
+            settings = new GameSettings(savedProperties);
         }
         return settings;
     }
