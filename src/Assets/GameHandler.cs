@@ -161,7 +161,7 @@ public class GameHandler : MonoBehaviour
     {
         GEH = GameObject.Find("/EventSystem").GetComponent<GameEventsHandler>();
         Application.wantsToQuit += FailSafeSave;
-        SFX = transform.gameObject.transform.Find("SFX").GetComponent<AudioSource>();
+        SFX = transform.Find("SFX").GetComponent<AudioSource>();
         InventoryDisplay.SetActive(false);
         coinDisplay.transform.parent.gameObject.SetActive(false);
         roundDisplay.transform.parent.gameObject.SetActive(false);
@@ -410,10 +410,10 @@ public class GameHandler : MonoBehaviour
             seed = (string)gameSettings["Seed"];
             r = new System.Random(ParseSeed(seed));
             Phase = (string)gameSettings["Phase"];
-            randomCount = Convert.ToInt32((System.Int64)gameSettings["randomCount"]);
-            Round = Convert.ToInt32((System.Int64)gameSettings["Round"]);
+            randomCount = Convert.ToInt32(gameSettings["randomCount"]);
+            Round = Convert.ToInt32(gameSettings["Round"]);
 
-            Coins = Convert.ToInt32((System.Int64)gameSettings["Coins"]);
+            Coins = Convert.ToInt32(gameSettings["Coins"]);
             PlayWhite = (bool)gameSettings["PlayWhite"];
 
             foreach (string Trinket in (JArray)gameSettings["TrinketInv"]){
@@ -441,13 +441,13 @@ public class GameHandler : MonoBehaviour
                 CastlingRightsWhite = (string)gameSettings["CastlingRightsWhite"];
                 castlingRights = (string)gameSettings["castlingRights"];
                 enPassantTile = (string)gameSettings["enPassantTile"];
-                BlackLevel = Convert.ToInt32((System.Int64)gameSettings["BlackELO"]);
-                BlackDepth = Convert.ToInt32((System.Int64)gameSettings["BlackDepth"]);
-                BlackLines = Convert.ToInt32((System.Int64)gameSettings["BlackLines"]);
-                BlackBestLine = Convert.ToInt32((System.Int64)gameSettings["BlackBestLine"]);
+                BlackLevel = Convert.ToInt32(gameSettings["BlackELO"]);
+                BlackDepth = Convert.ToInt32(gameSettings["BlackDepth"]);
+                BlackLines = Convert.ToInt32(gameSettings["BlackLines"]);
+                BlackBestLine = Convert.ToInt32(gameSettings["BlackBestLine"]);
                 BlackForceMate = (bool)gameSettings["BlackForceMate"];
                 BlackRandomMoves = (bool)gameSettings["BlackRandomMoves"];
-                BlackChanceBestMove = Convert.ToInt32((System.Int64)gameSettings["BlackChanceBestMove"]);
+                BlackChanceBestMove = Convert.ToInt32(gameSettings["BlackChanceBestMove"]);
                 BlackIncludeBestMove = (bool)gameSettings["BlackIncludeBestMove"];
                 coinDisplay.transform.parent.gameObject.SetActive(true);
                 roundDisplay.transform.parent.gameObject.SetActive(true);
@@ -457,8 +457,8 @@ public class GameHandler : MonoBehaviour
                 updateSkillDisplay();
                 StartGame(FEN);
             } else if (ShopRegMatch.IsMatch(Phase)){
-                refreshCount = Convert.ToInt32((System.Int64)gameSettings["refreshCount"]);
-                BlackLevel = Convert.ToInt32((System.Int64)gameSettings["BlackELO"]);
+                refreshCount = Convert.ToInt32(gameSettings["refreshCount"]);
+                BlackLevel = Convert.ToInt32(gameSettings["BlackELO"]);
                 coinDisplay.transform.parent.gameObject.SetActive(true);
                 roundDisplay.transform.parent.gameObject.SetActive(true);
                 SkillDisplay.transform.parent.gameObject.SetActive(true);
@@ -467,7 +467,7 @@ public class GameHandler : MonoBehaviour
                 updateSkillDisplay();
                 GotoShop();
             } else if (Phase == "RoundWin" || Phase == "RoundDraw" ){
-                BlackLevel = Convert.ToInt32((System.Int64)gameSettings["BlackELO"]);
+                BlackLevel = Convert.ToInt32(gameSettings["BlackELO"]);
                 coinDisplay.transform.parent.gameObject.SetActive(true);
                 roundDisplay.transform.parent.gameObject.SetActive(true);
                 SkillDisplay.transform.parent.gameObject.SetActive(true);
@@ -540,12 +540,12 @@ public class GameHandler : MonoBehaviour
 
             //read the rows of the FEN
             // i.e rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR w KQkq - 0 1 : first row on the FEN : rnbqkbnr
-            string FenFEN = FenMatches[7 - rows];
+            string FenRow = FenMatches[7 - rows];
             
             int colNum = 0;
-            for (int i = 0; i <= FenFEN.Length - 1; i++)
+            for (int i = 0; i <= FenRow.Length - 1; i++)
             {
-                string cell = FenFEN[i].ToString();
+                string cell = FenRow[i].ToString();
                 if (cell == "8")
                 { 
                     break;
@@ -615,10 +615,10 @@ public class GameHandler : MonoBehaviour
         }
         foreach (string Move in Moves)
         {
-            string FromTemp = searchGetMove.Matches(Move)[0].Value;
-            string GoToTemp = searchGetMove.Matches(Move)[1].Value;
-            TileInfo FromInfo = GameObject.Find("/Board/" + FromTemp.ToUpper()).GetComponent<TileInfo>();
-            TileInfo GoToInfo = GameObject.Find("/Board/" + GoToTemp.ToUpper()).GetComponent<TileInfo>();
+            string FromSquare = searchGetMove.Matches(Move)[0].Value;
+            string GoToSquare = searchGetMove.Matches(Move)[1].Value;
+            TileInfo FromInfo = GameObject.Find("/Board/" + FromSquare.ToUpper()).GetComponent<TileInfo>();
+            TileInfo GoToInfo = GameObject.Find("/Board/" + GoToSquare.ToUpper()).GetComponent<TileInfo>();
             FromInfo.PieceOccupied.AvailibleMoves.Add(GoToInfo);
         }
     }
@@ -675,33 +675,33 @@ public class GameHandler : MonoBehaviour
 
     private string TransformBoardToFEN()
     {
-        string numberGrid = "ABCDEFGH";
-        string letterGrid = "12345678";
+        string letterGrid = "ABCDEFGH";
+        string numberGrid = "12345678";
         string result = "";
         string fenResult = String.Format(" {0} {1} {2} {3} {4}", WhiteTurn, castlingRights, enPassantTile, HalfMoves, FullMoves);
         for (int rows = 7; rows >= 0; rows--)
         {
-            string temp = "";
+            string rowFen = "";
             int empty_tile_counter = 0;
 
             for (int cols = 0; cols < 8; cols++)
             {
-                string currentTile = String.Format("{0}{1}", numberGrid[cols], letterGrid[rows]);
-                TileInfo gridTemp = GameObject.Find("/Board/" + currentTile).GetComponent<TileInfo>();
-                if (gridTemp.PieceOccupied != null)
+                string currentTile = String.Format("{0}{1}", letterGrid[cols], numberGrid[rows]);
+                TileInfo gridTile = GameObject.Find("/Board/" + currentTile).GetComponent<TileInfo>();
+                if (gridTile.PieceOccupied != null)
                 {
                     if (empty_tile_counter != 0)
                     {
-                        temp += String.Format("{0}", empty_tile_counter);
+                        rowFen += String.Format("{0}", empty_tile_counter);
                         empty_tile_counter = 0;
                     }
 
-                    string FENString = PieceNameConversion.GetValueOrDefault(gridTemp.PieceOccupied.PieceName);//piece string
-                    if (gridTemp.PieceOccupied.isWhite)
+                    string FENString = PieceNameConversion.GetValueOrDefault(gridTile.PieceOccupied.PieceName);//piece string
+                    if (gridTile.PieceOccupied.isWhite)
                     {
                         FENString = FENString.ToUpper();
                     }
-                    temp += FENString;
+                    rowFen += FENString;
                 }
                 else
                 {
@@ -710,21 +710,21 @@ public class GameHandler : MonoBehaviour
             }
             if (empty_tile_counter != 0)
             {
-                temp += String.Format("{0}", empty_tile_counter);
+                rowFen += String.Format("{0}", empty_tile_counter);
             }
             if (rows != 0)
             {
-                temp += "/";
+                rowFen += "/";
             }
-            result += temp;
+            result += rowFen;
         }
         result += fenResult;
         return result;
     }
     private async void UpdateFenParameters(string from, string GoTo)
     {
-        string numberGrid = "ABCDEFGH";
-        string letterGrid = "12345678";
+        string letterGrid = "ABCDEFGH";
+        string numberGrid = "12345678";
         TileInfo fromTileInfo = GameObject.Find("/Board/" + from.ToUpper().Trim()).GetComponent<TileInfo>();
         TileInfo GoToTileInfo = GameObject.Find("/Board/" + GoTo.ToUpper().Trim()).GetComponent<TileInfo>();
         GoTo = GoTo.Trim();
@@ -740,8 +740,8 @@ public class GameHandler : MonoBehaviour
                 if (GoToTileInfo.name[1] == '8' || GoToTileInfo.name[1] == '1'){AudioOption = "promote";}
                 if (GoToTileInfo.name.ToLower().Trim() == enPassantTile.Trim()) // if this tile is the en passant tile capture the opposition pawn.
                 {
-                    int temp = WhiteTurn == "w" ? -1 : 1;
-                    string tileToCapture = String.Concat(GoTo[0].ToString(), letterGrid[letterGrid.IndexOf(GoTo[1]) + temp].ToString());
+                    int rankOffset = WhiteTurn == "w" ? -1 : 1;
+                    string tileToCapture = String.Concat(GoTo[0].ToString(), numberGrid[numberGrid.IndexOf(GoTo[1]) + rankOffset].ToString());
                     TileInfo TileToCaptureTileInfo = GameObject.Find("/Board/" + tileToCapture.ToUpper()).GetComponent<TileInfo>();
                     PieceInfo pieceToPassantCapture = TileToCaptureTileInfo.PieceOccupied;
                     TileToCaptureTileInfo.PieceOccupied = null;
@@ -749,8 +749,8 @@ public class GameHandler : MonoBehaviour
                 }
                 enPassantTile = "-"; // an en passant square lasts one move
                 // change the en passant var to the skipped tile if this pawn is over two squares.
-                int fromIndexNumber = letterGrid.IndexOf(from[1]) + 1;
-                if (System.Math.Abs((letterGrid.IndexOf(GoTo[1]) + 1) - fromIndexNumber) == 2)
+                int fromIndexNumber = numberGrid.IndexOf(from[1]) + 1;
+                if (System.Math.Abs((numberGrid.IndexOf(GoTo[1]) + 1) - fromIndexNumber) == 2)
                 {
                     TileInfo EnpassantAvailible = pieceToMove.isWhite ? GoToTileInfo.Bottom : GoToTileInfo.Up;
                     enPassantTile = EnpassantAvailible.name.ToLower().Trim() ?? "";
@@ -760,9 +760,9 @@ public class GameHandler : MonoBehaviour
             {
                 string FromCastling = String.Format("{0}", from[0]).ToUpper();
                 string GoToCastling = String.Format("{0}", GoTo[0]).ToUpper();
-                int FromIndex = numberGrid.IndexOf(FromCastling) + 1;
+                int FromIndex = letterGrid.IndexOf(FromCastling) + 1;
                 // if the piece's index is equal to two squares after it was moved :
-                if (Math.Abs((numberGrid.IndexOf(GoToCastling) + 1) - FromIndex) == 2)
+                if (Math.Abs((letterGrid.IndexOf(GoToCastling) + 1) - FromIndex) == 2)
                 {
                     AudioOption = "castle";
                     if (pieceToMove.isWhite)
@@ -994,7 +994,7 @@ public class GameHandler : MonoBehaviour
             int MatingIndexNumber = BestLineSelection;
             foreach (KeyValuePair<int, string> line in moveDict)
             {
-                if ((char)line.Value[0] == 'M')
+                if (line.Value[0] == 'M')
                 {
                     MatingIndexNumber = line.Key;
                     break;
@@ -1418,7 +1418,7 @@ public class GameHandler : MonoBehaviour
         }
         else if (Phase == "Shop") { return null; } // not enough gold: the card stays
         TrinketInv.Add(TrinketRef);
-        shopController.trinkets.Remove((RectTransform)TrinketTransform);
+        shopController.trinkets.Remove(TrinketTransform);
         TrinketTransform.DOLocalMove(Vector3New(TrinketTransform.localPosition.x, 2000, 0), 0.5f);
         StartCoroutine(destroyObject(btnPressed.gameObject, 0.6f));
         shopController.AddTrinketToInventory(TrinketRef);
