@@ -115,13 +115,13 @@ public class Stockfish : MonoBehaviour{
             else if(c<0){
                 r = minScore;
             }
-            float t = (float)(Mathf.Clamp(r+500,0,1000)/1000f);
+            float t = Mathf.Clamp(r+500,0,1000)/1000f;
             float a = Mathf.Lerp(WhiteMate, BlackMate, t);
             EvalBar.GetComponent<RectTransform>().DOSizeDelta(new Vector2(35f, (-1*a)), 0.5f);
             EvalTxt.text = $"{eval}";
         }
         else{
-            float t = (float)(Mathf.Clamp(r+500,0,1000)/1000f);
+            float t = Mathf.Clamp(r+500,0,1000)/1000f;
             float a = Mathf.Lerp(maxBottom, minBottom, t);
             EvalBar.GetComponent<RectTransform>().DOSizeDelta(new Vector2(35f, (-1*a)), 0.5f);
             double b = double.Parse(eval);
@@ -147,19 +147,19 @@ public class Stockfish : MonoBehaviour{
                     Regex eval = new Regex(@"(mate -?\d+)");
                     string EvalString = eval.Match(lineRead).Value;
                     double amountMoves = Convert.ToDouble(EvalString.Split(" ")[1]);
-                    double isPositive = (amountMoves>0) ? 99999 : -99999;
+                    double mateBase = (amountMoves>0) ? 99999 : -99999;
                     EvalString = $"M{math.abs(amountMoves)}";
-                    double multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
-                    if(!Evals.ContainsKey((isPositive-amountMoves)*multiplyh)){
-                        Evals.Add((isPositive-amountMoves)*multiplyh, EvalString);
+                    double whiteSide = (gameHandler.WhiteTurn == "w") ? 1 : -1;
+                    if(!Evals.ContainsKey((mateBase-amountMoves)*whiteSide)){
+                        Evals.Add((mateBase-amountMoves)*whiteSide, EvalString);
                     }   
                 }
 
                 if (lineRead.StartsWith("bestmove"))
                 {
                     Regex chessMove = new Regex(@"((.\d)(.\d)(\S))|((.\d)(.\d))");
-                    MatchCollection lin = chessMove.Matches(lineRead);
-                    output = lin.Count > 0 ? lin[0].Value : null; // "bestmove (none)" when there is no move
+                    MatchCollection moveMatches = chessMove.Matches(lineRead);
+                    output = moveMatches.Count > 0 ? moveMatches[0].Value : null; // "bestmove (none)" when there is no move
                 }
                 if (lineRead.StartsWith("bestmove") || lineRead.Contains("readyok") || lineRead.Contains("uciok") || lineRead.Contains("info string variant"))
                     break;
@@ -181,10 +181,10 @@ public class Stockfish : MonoBehaviour{
             if(lineRead == null){
                 break;
             }
-            var regex = System.Text.RegularExpressions.Regex.Match(lineRead, @"([a-h][1-8][a-h][1-8][qrbn])|([a-h][1-8][a-h][1-8])");
-            if(regex.Success)
+            var legalMove = Regex.Match(lineRead, @"([a-h][1-8][a-h][1-8][qrbn])|([a-h][1-8][a-h][1-8])");
+            if(legalMove.Success)
             {
-                LegalMoves.Add(regex.Value);
+                LegalMoves.Add(legalMove.Value);
             }
             if(lineRead.StartsWith("Nodes")){
                 break;
@@ -196,7 +196,7 @@ public class Stockfish : MonoBehaviour{
         Dictionary<string,Dictionary<int,string>> AllMoves = new Dictionary<string, Dictionary<int, string>>();
         Dictionary<double,string> Evals = new Dictionary<double, string>();
 
-        Dictionary<int,string> AllMove = new Dictionary<int, string>();    
+        Dictionary<int,string> BestMoves = new Dictionary<int, string>();    
        
         int amountOfMates = 0;
         while(true){
@@ -216,11 +216,11 @@ public class Stockfish : MonoBehaviour{
                 Regex eval = new Regex(@"(mate -?\d+)");
                 string EvalString = eval.Match(lineRead).Value;
                 double amountMoves = Convert.ToDouble(EvalString.Split(" ")[1]);
-                double isPositive = (amountMoves>0) ? 99999 : -99999;
+                double mateBase = (amountMoves>0) ? 99999 : -99999;
                 EvalString = $"M{math.abs(amountMoves)}";
-                double multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
-                if(!Evals.ContainsKey((isPositive-amountMoves)*multiplyh)){
-                    Evals.Add((isPositive-amountMoves)*multiplyh, EvalString);
+                double whiteSide = (gameHandler.WhiteTurn == "w") ? 1 : -1;
+                if(!Evals.ContainsKey((mateBase-amountMoves)*whiteSide)){
+                    Evals.Add((mateBase-amountMoves)*whiteSide, EvalString);
                 }   
             }
             if(!lineRead.Contains("NNUE")){
@@ -258,18 +258,18 @@ public class Stockfish : MonoBehaviour{
                             }
                         }
                     }
-                    int multiplyh = (gameHandler.WhiteTurn == "w") ? 1 : -1;
+                    int whiteSide = (gameHandler.WhiteTurn == "w") ? 1 : -1;
                     if(OneLine != null)
                         if(Evaluation!=null)
                             if(IsMateIn){
-                                int isPositive = Evaluation>0 ? 199999 : -99999; // a shorter mate ranks higher; only one for the side to move passes 99999 (the mate prefix)
-                                if(!OneLine.ContainsKey((isPositive-(int)Evaluation)*multiplyh)){
-                                    OneLine.Add((isPositive-(int)Evaluation)*multiplyh, nextMove);
+                                int mateBase = Evaluation>0 ? 199999 : -99999; // a shorter mate ranks higher; only one for the side to move passes 99999 (the mate prefix)
+                                if(!OneLine.ContainsKey((mateBase-(int)Evaluation)*whiteSide)){
+                                    OneLine.Add((mateBase-(int)Evaluation)*whiteSide, nextMove);
                                 }    
                             }
                             else{
-                                if(!OneLine.ContainsKey((int)Evaluation*multiplyh))
-                                    OneLine.Add((int)Evaluation*multiplyh, nextMove);                                        
+                                if(!OneLine.ContainsKey((int)Evaluation*whiteSide))
+                                    OneLine.Add((int)Evaluation*whiteSide, nextMove);                                        
                             }
                                 
                         
@@ -287,18 +287,18 @@ public class Stockfish : MonoBehaviour{
             Dictionary<int,string> OneLine = AllMoves.GetValueOrDefault($"multipv {i}");
             if(OneLine != null){
                 if(OneLine.Count>0){
-                    int LargestMove = gameHandler.WhiteTurn == "w" ? OneLine.Keys.Max() : OneLine.Keys.Min();
-                    string Move = OneLine.GetValueOrDefault(LargestMove);
-                    if(Math.Abs(LargestMove) > 99999){
+                    int BestScore = gameHandler.WhiteTurn == "w" ? OneLine.Keys.Max() : OneLine.Keys.Min();
+                    string Move = OneLine.GetValueOrDefault(BestScore);
+                    if(Math.Abs(BestScore) > 99999){
                         Move = "M " + Move;
                     }
-                    AllMove.Add(i,Move);
+                    BestMoves.Add(i,Move);
                 }
                 
             }
             
         }
-        return AllMove;
+        return BestMoves;
     } 
 
     public async Task<string> getBestMove(string FEN, String depth, int SkillLevel){
