@@ -182,7 +182,7 @@ public class GameEventsHandler : MonoBehaviour
             string newPiece = "Z";
             int amountTrinket = gameHandler.TrinketInv.FindAll(trinket => trinket == TrinketID).Count;
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             string[] check_FEN_Prefix = FEN_Prefix.Select(c => c.ToString()).ToArray(); // For checking pieces
             int amountB_fen = regexB.Matches(FEN_Prefix).Count;
@@ -221,17 +221,17 @@ public class GameEventsHandler : MonoBehaviour
                 for (int i = 1; i <= amountTrinket && indexPieceReplacement.Count > 0; i++)
                 {
                     int index = gameHandler.r.Next(0, indexPieceReplacement.Count);
-                    int pieceTransform = indexPieceReplacement.ToArray()[index];
+                    int pieceTransform = indexPieceReplacement[index];
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[pieceTransform] = newPiece;
                     indexPieceReplacement.Remove(pieceTransform); // Removing the index of transformed piece to not repeat it
                 }
-                fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
             }
             else if (amountTrinket == amountB_fen)
             {
                 FEN_Prefix = FEN_Prefix.Replace(originalPiece, newPiece);
-                fen = FEN_Prefix + fenChanges;
+                fen = FEN_Prefix + FEN_Postfix;
             }
             else if (amountTrinket < amountB_fen)
             {
@@ -244,14 +244,12 @@ public class GameEventsHandler : MonoBehaviour
                 }
                 for (int i = 1; i <= amountTrinket; i++)
                 {
-#pragma warning disable IDE0059
-                    int pieceTransform = indexPieceReplacement.ToArray()[gameHandler.r.Next(0, indexPieceReplacement.Count)];
-#pragma warning restore IDE0059
+                    int pieceTransform = indexPieceReplacement[gameHandler.r.Next(0, indexPieceReplacement.Count)];
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[pieceTransform] = newPiece;
                     indexPieceReplacement.Remove(pieceTransform); // Removing the index of transformed piece to not repeat it
                 }
-                fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
             }
 
             return fen;
@@ -267,14 +265,13 @@ public class GameEventsHandler : MonoBehaviour
         {
             string originalPiece = "Z";
             string newPiece = "H";
-            Regex regex = new Regex(originalPiece);
             Predicate<string> findPredicate = delegate (string trinket)
             {
                 return trinket == TrinketID;
             };
             int amountTrinket = gameHandler.TrinketInv.FindAll(findPredicate).Count;
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             if (FEN_Prefix.Contains(originalPiece) && mode)
             {
@@ -284,22 +281,18 @@ public class GameEventsHandler : MonoBehaviour
                     gameHandler.randomCount += 1;
                     if (RNGesus <= 20)
                     {
-#pragma warning disable IDE0059
-                        int amountZ = regex.Matches(FEN_Prefix).Count;
-#pragma warning restore IDE0059
-
                         PieceInfo[] piecesOnBoard = GameObject.Find("/Pieces").GetComponentsInChildren<PieceInfo>();
-                        List<PieceInfo> piecesOnBoard1 = new List<PieceInfo>();
+                        List<PieceInfo> whiteDragonBishops = new List<PieceInfo>();
 
                         foreach (PieceInfo pieceOnBoard in piecesOnBoard)
                         {
                             if (pieceOnBoard.PieceName == "DragonBishop" && pieceOnBoard.isWhite)
                             {
-                                piecesOnBoard1.Add(pieceOnBoard);
+                                whiteDragonBishops.Add(pieceOnBoard);
                             }
                         }
 
-                        piecesOnBoard = piecesOnBoard1.ToArray();
+                        piecesOnBoard = whiteDragonBishops.ToArray();
 
                         // Randomly selecting where to place the holy bishop
                         int index = gameHandler.r.Next(0, piecesOnBoard.Length);
@@ -339,7 +332,7 @@ public class GameEventsHandler : MonoBehaviour
             int amountTrinket = gameHandler.TrinketInv.FindAll(findPredicate).Count;
             Debug.Log(amountTrinket);
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             if (FEN_Prefix.Contains(originalPiece))
             {
@@ -362,15 +355,12 @@ public class GameEventsHandler : MonoBehaviour
                     }
                 }
 
-                // Transforming knights into cannons
+                // Transforming knights into camels
                 for (int i = 1; i <= amountTrinket; i++)
                 {
-#pragma warning disable IDE0059
-                    int indexKnightToCannon = indexOriginalPiece.ToArray()[i - 1];
-#pragma warning restore IDE0059
-                    check_FEN_Prefix[indexOriginalPiece.ToArray()[i - 1]] = newPiece; // Changing the knights to cannons
+                    check_FEN_Prefix[indexOriginalPiece[i - 1]] = newPiece; // Changing the knights to camels
                 }
-                fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
                 return fen;
             }
         }
@@ -391,13 +381,13 @@ public class GameEventsHandler : MonoBehaviour
             };
             int amountTrinket = gameHandler.TrinketInv.FindAll(findPredicate).Count;
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             if (FEN_Prefix.Contains(originalPiece) && FEN_Prefix.Contains(originalPiece2))
             {
                 FEN_Prefix = FEN_Prefix.Replace(originalPiece, newPiece);
                 FEN_Prefix = FEN_Prefix.Replace(originalPiece2, newPiece);
-                fen = FEN_Prefix + fenChanges;
+                fen = FEN_Prefix + FEN_Postfix;
                 return fen;
             }
         }
@@ -418,7 +408,7 @@ public class GameEventsHandler : MonoBehaviour
             };
             int amountTrinket = gameHandler.TrinketInv.FindAll(findPredicate).Count;
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             if (FEN_Prefix.Contains(originalPiece))
             {
@@ -431,7 +421,7 @@ public class GameEventsHandler : MonoBehaviour
                 int amountP_fen = regex.Matches(string.Join("", check_FEN_Prefix)).Count; // the pawns left to promote
                 if (amountTrinket <= 0)
                 {
-                    fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                    fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
                     return fen;
                 }
                 #region self correcting amountTrinket
@@ -455,12 +445,12 @@ public class GameEventsHandler : MonoBehaviour
                 for (int i = 1; i <= amountTrinket; i++)
                 {
                     int index = gameHandler.r.Next(0, indexOriginalPiece.Count);
-                    int pieceIndex = indexOriginalPiece.ToArray()[index];
+                    int pieceIndex = indexOriginalPiece[index];
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[pieceIndex] = newPiece;
                     indexOriginalPiece.Remove(pieceIndex); // Removing the index of transformed piece to not repeat it
                 }
-                fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
                 return fen;
             }
         }
@@ -481,7 +471,7 @@ public class GameEventsHandler : MonoBehaviour
             };
             int amountTrinket = gameHandler.TrinketInv.FindAll(findPredicate).Count;
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             if (FEN_Prefix.Contains(originalPiece))
             {
@@ -508,14 +498,12 @@ public class GameEventsHandler : MonoBehaviour
                 // Changing pawns into super-pawnian
                 for (int i = 1; i <= amountTrinket; i++)
                 {
-#pragma warning disable IDE0059
-                    int indexSuperPawnian = indexOriginalPiece.ToArray()[gameHandler.r.Next(0, indexOriginalPiece.Count)];
-#pragma warning restore IDE0059
+                    int indexSuperPawnian = indexOriginalPiece[gameHandler.r.Next(0, indexOriginalPiece.Count)];
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[indexSuperPawnian] = newPiece;
                     indexOriginalPiece.Remove(indexSuperPawnian); // Removing the index of transformed piece to not repeat it
                 }
-                fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
                 return fen;
             }
         }
@@ -536,7 +524,7 @@ public class GameEventsHandler : MonoBehaviour
             };
             int amountTrinket = gameHandler.TrinketInv.FindAll(findPredicate).Count;
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             if (FEN_Prefix.Contains(originalPiece))
             {
@@ -563,11 +551,11 @@ public class GameEventsHandler : MonoBehaviour
                 // Transforming queens into amazons
                 for (int i = 1; i <= amountTrinket; i++)
                 {
-                    int index = indexOriginalPiece.ToArray()[i - 1]; // Via previous self correction, There'll always be a queen for each trinket --> Grabbing the next one
+                    int index = indexOriginalPiece[i - 1]; // Via previous self correction, There'll always be a queen for each trinket --> Grabbing the next one
                     gameHandler.randomCount += 1;
                     check_FEN_Prefix[index] = newPiece;
                 }
-                fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
                 return fen;
             }
         }
@@ -591,7 +579,7 @@ public class GameEventsHandler : MonoBehaviour
             };
             int amountTrinket = gameHandler.TrinketInv.FindAll(findPredicate).Count;
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             #endregion
 
@@ -613,12 +601,9 @@ public class GameEventsHandler : MonoBehaviour
 
                 foreach (int i in indexOriginalPiece)
                 {
-#pragma warning disable IDE0059
-                    string piece = check_FEN_Prefix[i];
-#pragma warning restore IDE0059
                     check_FEN_Prefix[i] = check_FEN_Prefix[i] == check_FEN_Prefix[i].ToUpper() ? "F" : "f";
                 }
-                fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
                 return fen;
             }
         }
@@ -644,16 +629,14 @@ public class GameEventsHandler : MonoBehaviour
             };
             int amountTrinket = gameHandler.TrinketInv.FindAll(findPredicate).Count;
             string[] fenSplit = fen.Split(' ');
-            string fenChanges = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
+            string FEN_Postfix = " " + fenSplit[1] + " " + fenSplit[2] + " " + fenSplit[3] + " " + fenSplit[4] + " " + fenSplit[5];
             string FEN_Prefix = fenSplit[0];
             #endregion
 
             if (FEN_Prefix.Contains(originalPiece))
             {
                 string[] check_FEN_Prefix = FEN_Prefix.Select(c => c.ToString()).ToArray();
-#pragma warning disable IDE0059
                 int amountR_FEN = regex.Matches(FEN_Prefix).Count;
-#pragma warning restore IDE0059
 
                 #region self correcting amountTrinket
                 if (amountTrinket > amountR_FEN)
@@ -676,13 +659,11 @@ public class GameEventsHandler : MonoBehaviour
                 // Transforming rooks into elephants
                 for (int i = 1; i <= amountTrinket; i++)
                 {
-#pragma warning disable IDE0059
-                    int rookIndexToReplace = indexOriginalPiece.ToArray()[i - 1];
-#pragma warning restore IDE0059
+                    int rookIndexToReplace = indexOriginalPiece[i - 1];
                     check_FEN_Prefix[rookIndexToReplace] = newPiece; // Replacing rook with elephant
                 }
-                Debug.Log(fenChanges);
-                fen = string.Join("", check_FEN_Prefix) + fenChanges; // Merging the checked Prefix and the FEN Postfix back together
+                Debug.Log(FEN_Postfix);
+                fen = string.Join("", check_FEN_Prefix) + FEN_Postfix; // Merging the checked Prefix and the FEN Postfix back together
                 return fen;
             }
         }
@@ -711,15 +692,15 @@ public class GameEventsHandler : MonoBehaviour
             string pawnChar = "P";
             string letterString = "ABCDEFGH";
             string numberString = "12345678";
-            string seventhRank = gameHandler.FEN.Split(' ')[0].Split('/')[6];
-            string whitePromotionRank = numberString[1].ToString();
-            if (seventhRank.Contains(pawnChar))
+            string secondRank = gameHandler.FEN.Split(' ')[0].Split('/')[6];
+            string pawnStartRank = numberString[1].ToString();
+            if (secondRank.Contains(pawnChar))
             {
                 int pos = 0;
                 Regex numberRegex = new Regex(@"\d");
-                for (int i = 0; i < seventhRank.Length; i++)
+                for (int i = 0; i < secondRank.Length; i++)
                 {
-                    string c = seventhRank[i].ToString();
+                    string c = secondRank[i].ToString();
                     if (numberRegex.IsMatch(c))
                     {
                         int num = int.Parse(c);
@@ -727,18 +708,18 @@ public class GameEventsHandler : MonoBehaviour
                     }
                     else if (c == pawnChar)
                     {
-                        string rankTile = letterString[pos].ToString();
-                        string promotionTileName = rankTile + whitePromotionRank;
-                        TileInfo promotionTile = GameObject.Find("/Board/" + promotionTileName).GetComponent<TileInfo>();
-                        if (promotionTile != null && promotionTile.PieceOccupied != null)
+                        string pawnFile = letterString[pos].ToString();
+                        string pawnTileName = pawnFile + pawnStartRank;
+                        TileInfo pawnTile = GameObject.Find("/Board/" + pawnTileName).GetComponent<TileInfo>();
+                        if (pawnTile != null && pawnTile.PieceOccupied != null)
                         {
-                            PieceInfo pieceOcuppied = promotionTile.PieceOccupied;
-                            string pawnWazirMove = promotionTileName.ToLower() + rankTile.ToLower() + numberString[3];
-                            TileInfo wazirRankTile = GameObject.Find("/Board/" + rankTile + numberString[3]).GetComponent<TileInfo>();
+                            PieceInfo pawn = pawnTile.PieceOccupied;
+                            string pawnWazirMove = pawnTileName.ToLower() + pawnFile.ToLower() + numberString[3];
+                            TileInfo doubleStepTile = GameObject.Find("/Board/" + pawnFile + numberString[3]).GetComponent<TileInfo>();
                             specialMoveList.Add(new KeyValuePair<string, string>(pawnWazirMove, TrinketID));
-                            if (!pieceOcuppied.AvailibleMoves.Contains(wazirRankTile))
+                            if (!pawn.AvailibleMoves.Contains(doubleStepTile))
                             {
-                                pieceOcuppied.AvailibleMoves.Add(wazirRankTile);
+                                pawn.AvailibleMoves.Add(doubleStepTile);
                             }
                         }
                     }
@@ -778,10 +759,10 @@ public class GameEventsHandler : MonoBehaviour
         if (gameHandler.TrinketInv.Contains(TrinketID))
         {
             Regex regex_ILV = new Regex(@"(B|Z|H)pp(B|Z|H)");
-            string FEN1 = gameHandler.FEN.Split(' ')[0];
-            if (regex_ILV.IsMatch(FEN1))
+            string FEN_Prefix = gameHandler.FEN.Split(' ')[0];
+            if (regex_ILV.IsMatch(FEN_Prefix))
             {
-                string[] sections = FEN1.Split('/');
+                string[] sections = FEN_Prefix.Split('/');
                 string letters = "ABCDEFGH";
                 string numbers = "12345678";
                 Regex numberDigits = new Regex(@"\d");
@@ -809,23 +790,21 @@ public class GameEventsHandler : MonoBehaviour
                                 bool otherMinor = minorPiece.IsMatch(section[o + 3].ToString()); // Supposedly the minor piece right after the 2 pawns
                                 if (secondPawnCheck && thirdPawnCheck && otherMinor) // If the 2 black pawns are after the minor and another minor follows them
                                 {
-                                    string JaggedSword = TrinketID;
+                                    string specialMoveTrinket = TrinketID;
                                     if (gameHandler.TrinketInv.Contains(TrinketID2))
                                     {
-                                        JaggedSword = TrinketID2;
+                                        specialMoveTrinket = TrinketID2;
                                     }
                                     string whiteMinorTileName = PiecetileName.ToLower(); // Think Chess Notation
-                                    string otherMinorTileName = (letters[pos + 3].ToString()).ToLower() + piecesNumber;
-                                    string BazookaTile = otherMinorTileName;
-                                    string rifleTile = whiteMinorTileName;
-                                    TileInfo rifle = GameObject.Find("/Board/" + PiecetileName).GetComponent<TileInfo>();
-                                    TileInfo Bazooka = GameObject.Find("/Board/" + otherMinorTileName.ToUpper()).GetComponent<TileInfo>();
-                                    PieceInfo otherMinorPiece = rifle.PieceOccupied;
-                                    PieceInfo otherMinorPiece2 = Bazooka.PieceOccupied;
-                                    otherMinorPiece.AvailibleMoves.Add(Bazooka);
-                                    otherMinorPiece2.AvailibleMoves.Add(rifle);
-                                    specialMoveList.Add(new KeyValuePair<string, string>(whiteMinorTileName + BazookaTile, JaggedSword));
-                                    specialMoveList.Add(new KeyValuePair<string, string>(otherMinorTileName + rifleTile, JaggedSword));
+                                    string otherMinorTileName = letters[pos + 3].ToString().ToLower() + piecesNumber;
+                                    TileInfo whiteMinorTile = GameObject.Find("/Board/" + PiecetileName).GetComponent<TileInfo>();
+                                    TileInfo otherMinorTile = GameObject.Find("/Board/" + otherMinorTileName.ToUpper()).GetComponent<TileInfo>();
+                                    PieceInfo whiteMinorPiece = whiteMinorTile.PieceOccupied;
+                                    PieceInfo otherMinorPiece = otherMinorTile.PieceOccupied;
+                                    whiteMinorPiece.AvailibleMoves.Add(otherMinorTile);
+                                    otherMinorPiece.AvailibleMoves.Add(whiteMinorTile);
+                                    specialMoveList.Add(new KeyValuePair<string, string>(whiteMinorTileName + otherMinorTileName, specialMoveTrinket));
+                                    specialMoveList.Add(new KeyValuePair<string, string>(otherMinorTileName + whiteMinorTileName, specialMoveTrinket));
                                 }
                             }
                         }
@@ -846,13 +825,12 @@ public class GameEventsHandler : MonoBehaviour
             {
                 TileInfo fromTile = GameObject.Find("/Board/" + from.Trim().ToUpper()).GetComponent<TileInfo>();
                 TileInfo toTile = GameObject.Find("/Board/" + to.Trim().ToUpper()).GetComponent<TileInfo>();
-                PieceInfo whiteMinor = piece;
-                PieceInfo blackMinor = toTile.PieceOccupied;
-                if (blackMinor != null)
+                PieceInfo partnerMinor = toTile.PieceOccupied;
+                if (partnerMinor != null)
                 {
-                    if (blackMinor.isWhite)
+                    if (partnerMinor.isWhite)
                     {
-                        if (blackMinor.PieceName == "Bishop" || blackMinor.PieceName == "DragonBishop" || blackMinor.PieceName == "Archbishop")
+                        if (partnerMinor.PieceName == "Bishop" || partnerMinor.PieceName == "DragonBishop" || partnerMinor.PieceName == "Archbishop")
                         {
                             List<TileInfo> tilesToRemove = new List<TileInfo>();
                             if (!gameHandler.TrinketInv.Contains(TrinketID2))
@@ -875,8 +853,8 @@ public class GameEventsHandler : MonoBehaviour
                             gameHandler.Coins *= 2;
                             gameHandler.updateCoinDisplay();
                             toTile.PieceOccupied = null; // the moving bishop takes its partner's square...
-                            blackMinor.CurrentTile = null;
-                            StartCoroutine(swapMinor(blackMinor, fromTile)); // ...and the partner takes the square it left
+                            partnerMinor.CurrentTile = null;
+                            StartCoroutine(swapMinor(partnerMinor, fromTile)); // ...and the partner takes the square it left
                             if (gameHandler.TrinketInv.Contains(TrinketID2))
                             {
                                 StartCoroutine(recursiveExplosion(fromTile, true));
@@ -994,10 +972,10 @@ public class GameEventsHandler : MonoBehaviour
                     {
                         if (Tile.PieceOccupied != null)
                         {
-                            PieceInfo blackPiece = Tile.PieceOccupied;
-                            if ((blackPiece.PieceName == "Queen" || blackPiece.PieceName == "Amazon") && blackPiece.isWhite == true)
+                            PieceInfo adjacentPiece = Tile.PieceOccupied;
+                            if ((adjacentPiece.PieceName == "Queen" || adjacentPiece.PieceName == "Amazon") && adjacentPiece.isWhite == true)
                             {
-                                ContainsAmazon = blackPiece.PieceName == "Amazon" ? true : false;
+                                ContainsAmazon = adjacentPiece.PieceName == "Amazon";
                                 ContainsQueen = true;
                             }
                         }
@@ -1101,8 +1079,8 @@ public class GameEventsHandler : MonoBehaviour
             {
                 Regex reg_Coordinates = new Regex(@"([a-h]\d)");
                 MatchCollection coordinates = reg_Coordinates.Matches(bestMove);
-                string from = (coordinates)[0].ToString();
-                string to = (coordinates)[1].ToString();
+                string from = coordinates[0].ToString();
+                string to = coordinates[1].ToString();
                 TileInfo fromTile = GameObject.Find("/Board/" + from.ToUpper().Trim()).GetComponent<TileInfo>();
                 TileInfo toTile = GameObject.Find("/Board/" + to.ToUpper().Trim()).GetComponent<TileInfo>();
                 GameObject fromArrow = Instantiate(BestMovePrefab);
@@ -1134,8 +1112,8 @@ public class GameEventsHandler : MonoBehaviour
                 {
                     Regex reg_Coordinates = new Regex(@"([a-h]\d)");
                     MatchCollection coordinates = reg_Coordinates.Matches(bestMove);
-                    string from = (coordinates)[0].ToString();
-                    string to = (coordinates)[1].ToString();
+                    string from = coordinates[0].ToString();
+                    string to = coordinates[1].ToString();
                     TileInfo fromTile = GameObject.Find("/Board/" + from.ToUpper().Trim()).GetComponent<TileInfo>();
                     TileInfo toTile = GameObject.Find("/Board/" + to.ToUpper().Trim()).GetComponent<TileInfo>();
                     GameObject fromArrow = Instantiate(OkayMovePrefab);
@@ -1314,18 +1292,18 @@ public class GameEventsHandler : MonoBehaviour
             else
             {
                 // List of indexes to grab a random piece
-                List<int> piecesOnBoard1 = new List<int>();
+                List<int> pieceIndexes = new List<int>();
                 for (int i = 0; i < piecesOnBoard.Count; i++)
                 {
-                    piecesOnBoard1.Add(i);
+                    pieceIndexes.Add(i);
                 }
 
                 for (int i = 1; i <= amountTrinkets; i++)
                 {
                     // Selecting Random Piece
-                    int index = piecesOnBoard1[gameHandler.r.Next(0, piecesOnBoard1.Count)];
+                    int index = pieceIndexes[gameHandler.r.Next(0, pieceIndexes.Count)];
                     PieceInfo randomPieceToDestroy = piecesOnBoard[index];
-                    piecesOnBoard1.Remove(index); // No repeat selection
+                    pieceIndexes.Remove(index); // No repeat selection
                     DestroyAndReplace(randomPieceToDestroy);
                 }
             }
@@ -1423,8 +1401,8 @@ public class GameEventsHandler : MonoBehaviour
             TileInfo tile = GameObject.Find("/Board/" + to.Trim().ToUpper()).GetComponent<TileInfo>();
             if (tile.PieceOccupied != null)
             {
-                PieceInfo checkwhite = tile.PieceOccupied;
-                if (checkwhite.isWhite && checkwhite.PieceName == "Archbishop")
+                PieceInfo capturedPiece = tile.PieceOccupied;
+                if (capturedPiece.isWhite && capturedPiece.PieceName == "Archbishop")
                 {
                     VestmentsInit(); // the explosion does not affect the king
                     ExplodePiece(tile, true);
@@ -1508,10 +1486,10 @@ public class GameEventsHandler : MonoBehaviour
         if (obj.GetComponent<PieceInfo>() != null)
         {
             Debug.Log("object has piece info");
-            PieceInfo PiesseInfo = obj.GetComponent<PieceInfo>();
-            if (PiesseInfo.PieceName == "Rook")
+            PieceInfo pieceInfo = obj.GetComponent<PieceInfo>();
+            if (pieceInfo.PieceName == "Rook")
             {
-                TileInfo rookTile = PiesseInfo.CurrentTile;
+                TileInfo rookTile = pieceInfo.CurrentTile;
                 if (rookTile != null)
                 {
                     if (rookTile.name[1] == '8' && gameHandler.CastlingRightsBlack != "")
