@@ -167,31 +167,31 @@ public class ShopUI : MonoBehaviour
         float spacing = containerWidth / (amount + 1);
         float currentX = (width / -2) + spacing;
 
-        for (int in1 = 0; in1 < amount; in1++)
+        for (int i = 0; i < amount; i++)
         {
             KeyValuePair<string, Dictionary<string, string>> Trinket = TriketsInfo.GetRandomTrinket(gameHandler.r);
-            string Rarity_1 = Trinket.Value.GetValueOrDefault("Rarity");
-            int key1 = TrinketsRarities.keys.GetValueOrDefault(Rarity_1);
-            Color color1 = (Color)TrinketsRarities.Rarities.GetValueOrDefault(key1).GetValueOrDefault("Color");
+            string RarityTitle = Trinket.Value.GetValueOrDefault("Rarity");
+            int RarityNumber = TrinketsRarities.keys.GetValueOrDefault(RarityTitle);
+            Color RarityColor = (Color)TrinketsRarities.Rarities.GetValueOrDefault(RarityNumber).GetValueOrDefault("Color");
 
 
 
-            GameObject MaTr1 = GameObject.Instantiate(TrinketPrefab, Trinkets.transform) as GameObject;
-            RectTransform rect1 = MaTr1.GetComponent<RectTransform>();
-            rect1.localPosition = gameHandler.Vector3New((int)width * 2, 0, 0);
-            trinkets.Add(rect1);
+            GameObject TrinketCard = Instantiate(TrinketPrefab, Trinkets.transform);
+            RectTransform CardRect = TrinketCard.GetComponent<RectTransform>();
+            CardRect.localPosition = gameHandler.Vector3New((int)width * 2, 0, 0);
+            trinkets.Add(CardRect);
 
 
 
 
-            Text TrTitle = rect1.Find("TrinketTitle").GetComponent<Text>();
-            Text TrType = rect1.Find("TriggerType").GetComponent<Text>();
-            Text Description = rect1.Find("Description").GetComponent<Text>();
-            Text Pros = rect1.Find("Pros").GetComponent<Text>();
-            Text Cons = rect1.Find("Cons").GetComponent<Text>();
-            Text Cost = rect1.Find("Cost").GetComponent<Text>();
-            Image Rarity = rect1.Find("Rarity").GetComponent<Image>();
-            Image TrImage = rect1.Find("TrinketImage").GetComponent<Image>();
+            Text TrTitle = CardRect.Find("TrinketTitle").GetComponent<Text>();
+            Text TrType = CardRect.Find("TriggerType").GetComponent<Text>();
+            Text Description = CardRect.Find("Description").GetComponent<Text>();
+            Text Pros = CardRect.Find("Pros").GetComponent<Text>();
+            Text Cons = CardRect.Find("Cons").GetComponent<Text>();
+            Text Cost = CardRect.Find("Cost").GetComponent<Text>();
+            Image Rarity = CardRect.Find("Rarity").GetComponent<Image>();
+            Image TrImage = CardRect.Find("TrinketImage").GetComponent<Image>();
             Sprite TrSprite = Resources.Load<Sprite>(Trinket.Value.GetValueOrDefault("Image"));
 
 
@@ -201,19 +201,19 @@ public class ShopUI : MonoBehaviour
             Pros.text = Trinket.Value.GetValueOrDefault("Pros");
             Cons.text = Trinket.Value.GetValueOrDefault("Cons");
             TrImage.sprite = TrSprite;
-            Rarity.color = color1;
+            Rarity.color = RarityColor;
 
-            StartCoroutine(failSafe(Rarity, color1));
-            int amt = (int)TrinketsRarities.Rarities.GetValueOrDefault(key1).GetValueOrDefault("Cost");
+            StartCoroutine(failSafe(Rarity, RarityColor));
+            int amt = (int)TrinketsRarities.Rarities.GetValueOrDefault(RarityNumber).GetValueOrDefault("Cost");
             Cost.text = (string.Format("<color=#ffffffff>{0}</color><size=50>G</size>", amt));
             if(gameHandler.Phase == "Starting Selection")
             {
                 Cost.gameObject.SetActive(false);
             }
-            rect1.GetComponent<TrinketGUI>().Trinket_ID = Trinket.Key;
+            CardRect.GetComponent<TrinketGUI>().Trinket_ID = Trinket.Key;
 
-            rect1.DOLocalMove(gameHandler.Vector3New(currentX + rect1.sizeDelta.x/2, 0, 0), 0.75f);
-            currentX += rect1.sizeDelta.x + spacing;
+            CardRect.DOLocalMove(gameHandler.Vector3New(currentX + CardRect.sizeDelta.x/2, 0, 0), 0.75f);
+            currentX += CardRect.sizeDelta.x + spacing;
             yield return new WaitForSeconds(0.5f);
         }
     }
@@ -338,18 +338,18 @@ public class ShopUI : MonoBehaviour
     public void GameOverText(string Title, string Desc, string BtnText)
     {
         GameObject Background = WinLose.transform.Find("Title").gameObject;
-        GameObject Title1 = Background.transform.Find("Title").gameObject;
-        GameObject Desc1 = WinLose.transform.Find("Text").gameObject;
-        GameObject BtnText1 = WinLose.transform.Find("NextRound/NotShadow").gameObject;
+        GameObject TitleObject = Background.transform.Find("Title").gameObject;
+        GameObject DescObject = WinLose.transform.Find("Text").gameObject;
+        GameObject BtnTextObject = WinLose.transform.Find("NextRound/NotShadow").gameObject;
 
         Text BackgroundText = Background.GetComponent<Text>();
-        Text TitleText = Title1.GetComponent<Text>();
+        Text TitleText = TitleObject.GetComponent<Text>();
 
         BackgroundText.text = Title;
         TitleText.text = Title;
 
-        Desc1.GetComponent<Text>().text = Desc;
-        BtnText1.GetComponent<Text>().text = BtnText;
+        DescObject.GetComponent<Text>().text = Desc;
+        BtnTextObject.GetComponent<Text>().text = BtnText;
     }
 
     public void toggleLog()

@@ -10,27 +10,27 @@ public class TriketsInfo : MonoBehaviour
 
     public static KeyValuePair<string, Dictionary<string, string>> GetRandomTrinket(System.Random r)
     {
-        List<string> c = new List<string>();
-        List<string> t = new List<string>();
-        List<string> x = new List<string>();
-        List<string> y = new List<string>();
+        List<string> commons = new List<string>();
+        List<string> uncommons = new List<string>();
+        List<string> rares = new List<string>();
+        List<string> legendaries = new List<string>();
         foreach(KeyValuePair<string, Dictionary<string, string>> kp in Trinkets)
         {
             if(kp.Value.GetValueOrDefault("Rarity") == "Common")
             {
-                c.Add(kp.Key);
+                commons.Add(kp.Key);
             }
             else if(kp.Value.GetValueOrDefault("Rarity") == "Uncommon")
             {
-                t.Add(kp.Key);
+                uncommons.Add(kp.Key);
             }
             else if(kp.Value.GetValueOrDefault("Rarity") == "Rare")
             {
-                x.Add(kp.Key);
+                rares.Add(kp.Key);
             }
             else if(kp.Value.GetValueOrDefault("Rarity") == "Legendary")
             {
-                y.Add(kp.Key);
+                legendaries.Add(kp.Key);
             }
         }
 
@@ -41,7 +41,7 @@ public class TriketsInfo : MonoBehaviour
         int previousNumber = 0;
         bool breaking = false;
         int initialNumber = r.Next(1, 101);
-        List<string> availableTriklets = new List<string>();
+        List<string> availableTrinkets = new List<string>();
 
         for(int rarity = 0; rarity < 4; rarity++)
         {
@@ -49,42 +49,42 @@ public class TriketsInfo : MonoBehaviour
             {
                 break;
             }
-            int raritynum = 0;
-            List<string> r1;
+            int rarityChance = 0;
+            List<string> rarityTrinkets;
             switch(rarity)
             {
                 case 0:
-                raritynum = numcommon;
-                r1 = c;
+                rarityChance = numcommon;
+                rarityTrinkets = commons;
                 break;
                 case 1:
-                raritynum = numunco;
-                r1 = t;
+                rarityChance = numunco;
+                rarityTrinkets = uncommons;
                 break;
                 case 2:
-                raritynum = numrare;
-                r1 = x;
+                rarityChance = numrare;
+                rarityTrinkets = rares;
                 break;
                 case 3:
-                raritynum = numlegend;
-                r1 = y;
+                rarityChance = numlegend;
+                rarityTrinkets = legendaries;
                 break;
                 default:
-                raritynum = 0;
-                r1 = new List<string>();
+                rarityChance = 0;
+                rarityTrinkets = new List<string>();
                 break;
             }
-            int breakt = previousNumber;
-            previousNumber += raritynum;
-            if(initialNumber > breakt && initialNumber <= previousNumber)
+            int lowerBound = previousNumber;
+            previousNumber += rarityChance;
+            if(initialNumber > lowerBound && initialNumber <= previousNumber)
             {
-                availableTriklets = r1;
+                availableTrinkets = rarityTrinkets;
                 breaking = true;
             }
         }
 
-        int tri = r.Next(1, availableTriklets.Count + 1);
-        var select = availableTriklets.ToArray()[tri - 1];
+        int pick = r.Next(1, availableTrinkets.Count + 1);
+        var select = availableTrinkets[pick - 1];
         KeyValuePair<string, Dictionary<string, string>> actual = new KeyValuePair<string, Dictionary<string, string>>(select, Trinkets.GetValueOrDefault(select));
         return actual;
     }

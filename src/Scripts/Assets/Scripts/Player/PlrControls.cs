@@ -47,7 +47,7 @@ public class PlrControls : MonoBehaviour
 
     private const float _threshold = 0.01f;
 
-    bool test = false;
+    bool isRotatingCamera = false;
 
     Vector2 cursorPos;
 
@@ -73,15 +73,15 @@ public class PlrControls : MonoBehaviour
         if (Input.GetMouseButtonDown(1) && !LockCameraPosition)
         {
             Cursor.lockState = CursorLockMode.Locked;
-            test = true;
+            isRotatingCamera = true;
         }
         else if (Input.GetMouseButtonUp(1))
         {
             Cursor.lockState = CursorLockMode.None;
-            test = false;
+            isRotatingCamera = false;
         }
 
-        if (test && !LockCameraPosition)
+        if (isRotatingCamera && !LockCameraPosition)
         {
             CameraRotation();
         }
@@ -209,28 +209,28 @@ public class PlrControls : MonoBehaviour
                             }
                             else
                             {
-                                var GMove = (PieceSelected.name + tile.name).ToLower();
-                                bool IsIVanCast = false;
+                                var PlayerMove = (PieceSelected.name + tile.name).ToLower();
+                                bool IsIlVanticanoMove = false;
                                 foreach (KeyValuePair<string, string> kvp in GameEventsHandler.specialMoveList)
                                 {
-                                    if (kvp.Key == GMove)
+                                    if (kvp.Key == PlayerMove)
                                     {
                                         if (kvp.Value.Contains("IlVanticano"))
-                                            IsIVanCast = true;
+                                            IsIlVanticanoMove = true;
                                     }
                                 }
-                                if (IsIVanCast && tile.LegalDisplay != null)
+                                if (IsIlVanticanoMove && tile.LegalDisplay != null)
                                 {
                                     if (PieceSelected.PieceOccupied.PieceName == "Pawn" || PieceSelected.PieceOccupied.PieceName == "Sergeant")
                                     {
                                         if (int.Parse(tile.name[1].ToString()) >= 8 - GameEventsHandler.PromotionRankReduced)
                                         {
-                                            GMove = GMove + (PieceSelected.PieceOccupied.PieceName == "Pawn" ? "q" : "a");
+                                            PlayerMove = PlayerMove + (PieceSelected.PieceOccupied.PieceName == "Pawn" ? "q" : "a");
                                         }
                                     }
                                     GameHandler.HideLegalMoves();
                                     PieceSelected = null;
-                                    GameHandler.RegisterPlayerMove(GMove);
+                                    GameHandler.RegisterPlayerMove(PlayerMove);
                                 }
                                 else
                                 {
@@ -246,17 +246,17 @@ public class PlrControls : MonoBehaviour
                     {
                         if (tile.LegalDisplay != null)
                         {
-                            var GMove = (PieceSelected.name + tile.name).ToLower();
+                            var PlayerMove = (PieceSelected.name + tile.name).ToLower();
                             if (PieceSelected.PieceOccupied.PieceName == "Pawn" || PieceSelected.PieceOccupied.PieceName == "Sergeant")
                             {
                                 if (int.Parse(tile.name[1].ToString()) >= 8 - GameEventsHandler.PromotionRankReduced)
                                 {
-                                    GMove = GMove + (PieceSelected.PieceOccupied.PieceName == "Pawn" ? "q" : "a");
+                                    PlayerMove = PlayerMove + (PieceSelected.PieceOccupied.PieceName == "Pawn" ? "q" : "a");
                                 }
                             }
                             GameHandler.HideLegalMoves();
                             PieceSelected = null;
-                            GameHandler.RegisterPlayerMove(GMove);
+                            GameHandler.RegisterPlayerMove(PlayerMove);
                         }
                     }
                 }
@@ -268,17 +268,17 @@ public class PlrControls : MonoBehaviour
                         if (tile.LegalDisplay != null)
                         {
                             //And THEN move the piece:
-                            var GMove = (PieceSelected.name + tile.name).ToLower();
+                            var PlayerMove = (PieceSelected.name + tile.name).ToLower();
                             if (PieceSelected.PieceOccupied.PieceName == "Pawn" || PieceSelected.PieceOccupied.PieceName == "Sergeant")
                             {
                                 if (int.Parse(tile.name[1].ToString()) >= 8 - GameEventsHandler.PromotionRankReduced)
                                 {
-                                    GMove = GMove + (PieceSelected.PieceOccupied.PieceName == "Pawn" ? "q" : "a");
+                                    PlayerMove = PlayerMove + (PieceSelected.PieceOccupied.PieceName == "Pawn" ? "q" : "a");
                                 }
                             }
                             GameHandler.HideLegalMoves();
                             PieceSelected = null;
-                            GameHandler.RegisterPlayerMove(GMove);
+                            GameHandler.RegisterPlayerMove(PlayerMove);
                         }
                         else
                         {
