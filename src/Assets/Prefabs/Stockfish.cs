@@ -135,10 +135,11 @@ public class Stockfish : MonoBehaviour{
         while(true){
             string? lineRead = await stockfishOutput.ReadLineAsync();
             if(lineRead != null){
+                int whiteSide = (gameHandler.WhiteTurn == "w") ? 1 : -1;
                 if(lineRead.Contains("cp")){
                     Regex eval = new Regex(@"(cp -?\d+)");
                     string EvalString = eval.Match(lineRead).Value;
-                    EvalString = ((gameHandler.WhiteTurn == "w" ? 1 : -1) * int.Parse(EvalString.Split(" ")[1])).ToString(); // from white's side, as the mates below
+                    EvalString = (whiteSide * int.Parse(EvalString.Split(" ")[1])).ToString(); // from white's side, as the mates below
                     if(!Evals.ContainsKey(Convert.ToDouble(EvalString))){
                         Evals.Add(Convert.ToDouble(EvalString), EvalString);
                     }
@@ -149,7 +150,6 @@ public class Stockfish : MonoBehaviour{
                     double amountMoves = Convert.ToDouble(EvalString.Split(" ")[1]);
                     double mateBase = (amountMoves>0) ? 99999 : -99999;
                     EvalString = $"M{math.abs(amountMoves)}";
-                    double whiteSide = (gameHandler.WhiteTurn == "w") ? 1 : -1;
                     if(!Evals.ContainsKey((mateBase-amountMoves)*whiteSide)){
                         Evals.Add((mateBase-amountMoves)*whiteSide, EvalString);
                     }   
@@ -204,10 +204,11 @@ public class Stockfish : MonoBehaviour{
             if(lineRead == null || lineRead.Contains("bestmove")){
                 break;
             }
+            int whiteSide = (gameHandler.WhiteTurn == "w") ? 1 : -1;
             if(lineRead.Contains("cp")){
                 Regex eval = new Regex(@"(cp -?\d+)");
                 string EvalString = eval.Match(lineRead).Value;
-                EvalString = ((gameHandler.WhiteTurn == "w" ? 1 : -1) * int.Parse(EvalString.Split(" ")[1])).ToString(); // from white's side, as the mates below
+                EvalString = (whiteSide * int.Parse(EvalString.Split(" ")[1])).ToString(); // from white's side, as the mates below
                 if(!Evals.ContainsKey(Convert.ToDouble(EvalString))){
                     Evals.Add(Convert.ToDouble(EvalString), EvalString);
                 }
@@ -218,7 +219,6 @@ public class Stockfish : MonoBehaviour{
                 double amountMoves = Convert.ToDouble(EvalString.Split(" ")[1]);
                 double mateBase = (amountMoves>0) ? 99999 : -99999;
                 EvalString = $"M{math.abs(amountMoves)}";
-                double whiteSide = (gameHandler.WhiteTurn == "w") ? 1 : -1;
                 if(!Evals.ContainsKey((mateBase-amountMoves)*whiteSide)){
                     Evals.Add((mateBase-amountMoves)*whiteSide, EvalString);
                 }   
@@ -258,7 +258,6 @@ public class Stockfish : MonoBehaviour{
                             }
                         }
                     }
-                    int whiteSide = (gameHandler.WhiteTurn == "w") ? 1 : -1;
                     if(OneLine != null)
                         if(Evaluation!=null)
                             if(IsMateIn){
